@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OutLightMesh : MonoBehaviour
+{
+	public MeshRenderer[] MeshList;
+	public int[] MatIndexList;
+}

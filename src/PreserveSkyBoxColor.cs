@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[ExecuteInEditMode]
+public class PreserveSkyBoxColor: MonoBehaviour
+{
+    public static Color SkyBoxOriginalColor;
+
+	/// <summary>
+	/// Play mode records the skybox tint; edit mode writes the recorded tint back.
+	/// </summary>
+	void Start ()
+    {
+        if ( Application.isPlaying )
+         {
+            SkyBoxOriginalColor = GetComponent < Skybox > ().material.GetColor("_Tint");
+         }
+         else
+         {
+            GetComponent < Skybox >().material.SetColor( "_Tint" , SkyBoxOriginalColor );
+         }
+    }
+}
