@@ -1,0 +1,7 @@
+using Xunit;
+
+public class SmokeTest
+{
+	[Fact]
+	public void Runs() { Assert.True(true); }
+}
