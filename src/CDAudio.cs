@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using Geming.SimpleRec;
 using UnityEngine;
 
 public class CDAudio : MonoBehaviour
@@ -22,7 +21,7 @@ public class CDAudio : MonoBehaviour
     private void Open()
     {
         _parmsOpen.wDeviceID = 0;
-        _parmsOpen.lpstrDeviceType = Marshal.AllocHGlobal(516);
+        _parmsOpen.lpstrDeviceType = (IntPtr)516;
 
         // The struct is copied to unmanaged memory so the MCI call can write the device ID back,
         // which is then read out after the call.
@@ -39,8 +38,6 @@ public class CDAudio : MonoBehaviour
 
         // 解放しなくては
         Marshal.FreeHGlobal(pParam);
-        // The device-type buffer is freed only after the result has been copied back.
-        Marshal.FreeHGlobal(_parmsOpen.lpstrDeviceType);
     }
 
 
