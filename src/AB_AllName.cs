@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Define;
+using static Define;
 public class AB_AllName
 {
     public AssetBundle AB;

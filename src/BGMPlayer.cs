@@ -50,14 +50,14 @@ public class BGMPlayer : MonoBehaviour {
 		BGMNo = -1;
 	}
 
-	public void Play(AudioClip main , SoundTable playtable, bool is_ioop=true,float vol = 100f, float t=-1f){
+	public void Play(AudioClip main , SoundTable playtable, bool loop=true,float vol = 100f, float t=-1f){
 		if (main == null) {
 			Debug.LogError ("Main Null!!");
 			return;
 		}
 		PlayTable = playtable;
 		Loop_Player.clip = main;
-		Loop_Player.loop = is_ioop;
+		Loop_Player.loop = loop;
 		if (PlayTable != null) {
 			Loop_Player.time = PlayTable.StartTime;
 			// An EndTime of 0 or less is replaced with the clip length, writing into the shared

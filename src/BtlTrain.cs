@@ -11,6 +11,33 @@ public class BtlTrain : MonoBehaviour {
 	const ulong GasTarbinFlg = 33554432ul;
 	const ulong CpuEngineFlg = 16777216ul;
 
+	/// <summary>
+	/// More bits in m_Flg. BTF_CLASH is TRAIN_PARAM_CLASH (Bit32_Btl.Btl_FLG_CLASH); the others are set or
+	/// tested only under these names and sit above bit 31, clear of every TRAIN_PARAM and literal bit.
+	/// </summary>
+	public static class eFlgNo {
+		public const ulong BTF_CLASH = Define.TRAIN_PARAM_CLASH;
+		public const ulong BTF_HIT = 0x0000000100000000ul;
+		public const ulong BTF_CLASH_POWER = 0x0000000200000000ul;
+		public const ulong BTF_LONG_OUTRUN = 0x0000000400000000ul;
+		public const ulong BTF_ONE_DRIFT_END = 0x0000000800000000ul;
+		public const ulong BTF_CAR_RUN_WAIT = 0x0000001000000000ul;
+	}
+
+	/// <summary>
+	/// Bits of CPUProc.m_CPUFlg. eCF_NOT_ADD is CPU_FLG_SCRIPT_SPEED (16, which ScriptTrain sets); the others
+	/// are only set, so they take bits no CPU_FLG_* uses (1, 2, 4 and 8 are tested elsewhere).
+	/// </summary>
+	public enum eCpuFlg : uint {
+		eCF_NOT_ADD = Define.CPU_FLG_SCRIPT_SPEED,
+		eCF_CPU_LOCK = 0x100,
+		eCF_NO_CPU_LOCK = 0x200,
+		eCF_AUTO_DRIVE = 0x400
+	}
+
+	// Entries of the CPU change table SetCPUMode takes (Define.MAX_CPU_PARAM_2ND)
+	public const int CHG_MAX = Define.MAX_CPU_PARAM_2ND;
+
 	public TrainOrgInfo OrgInfo;
 
 	public ulong m_Flg;

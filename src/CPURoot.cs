@@ -453,7 +453,7 @@ public class CPURoot : MonoBehaviour
 		}else if((old_cnt & 0x00000020) > 0 && (cnt & 0x00000020) <= 0)
 		{
 			//ブレーキ終了
-			mCPUTrain.BreakeRelease(t);
+			mCPUTrain.BreakeRelease(t, false);
 		}
 		
 		

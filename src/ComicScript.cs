@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Define;
+using static Define;
 
 /// <summary>
 /// Holds one comic script's loaded panel sprites, sound effects, music, command table and panels;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Define;
+using static Define;
 
 public class ScriptCmdData
 {

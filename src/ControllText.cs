@@ -1,5 +1,5 @@
 using UnityEngine;
-using Define;
+using static Define;
 
 /// <summary>
 /// A row with an icon followed by a label; W is their combined width, used to lay rows out.

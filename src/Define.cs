@@ -151,7 +151,10 @@ public class Define
     /// <summary>
     /// ShowMax shares the value 11 with H7001, so ToString on either may give either name.
     /// </summary>
-    ShowMax=11
+    ShowMax=11,
+    // SaveData ignores orgs from EURO up and loops below NUM; both sit on SelectMax so it does not move.
+    EURO=SelectMax,
+    NUM=SelectMax
   }
   public enum eCamPos {
     eTop,eUp,eFront,eDriver,eFree
@@ -213,6 +216,19 @@ public class Define
     eCPU_BTM_AND_ATK,
     eCPU_BREAKE_BTM
   }
+
+  public enum ePlayerNo {
+    p1P
+  }
+  // FADE_INOUT's param0: FT_FADE_IN fades in, anything else fades out
+  public enum eFADE_TYPE {
+    FT_FADE_IN
+  }
+  // Indexes into a script command's params: MOVE_TRAIN, WAIT_PLAY_SE, ADD_POINT, IF_POINT
+  public enum CMT { TrainNo, RailNo, BoneNo }
+  public enum CWP { Respons = 4 }
+  public enum AP { point }
+  public enum IP { sno, chk, hit, mis }
 
   #region shader
   /// <summary>
@@ -349,6 +365,17 @@ public class Define
   public const uint OPTION_CS_MUSIC          = 0x00000020;		//CS
   public const uint OPTION_RS_MUSIC          = 0x00000040;		//RS
   public const uint OPTION_OP_TRAIN          = 0x00000080;		//OP曲を就職試験駅周辺曲に変更
+  // The names SaveData uses for the bits above (Option.dat holds them)
+  public static class eOption {
+    public const uint eStar       = OPTION_LIGHTEFFECT;
+    public const uint eRain       = OPTION_RAIN;
+    public const uint eWaterRef   = OPTION_REF;
+    public const uint eLSMusic    = OPTION_LS_MUSIC;
+    public const uint eBSMusic    = OPTION_BS_MUSIC;
+    public const uint eCSMusic    = OPTION_CS_MUSIC;
+    public const uint eRSMusic    = OPTION_RS_MUSIC;
+    public const uint eEnemyRand  = OPTION_OP_TRAIN;
+  }
   #endregion
   #region MGR_FLG
   //管理フラグ
@@ -374,5 +401,165 @@ public class Define
   public const uint CPU_FLG_SCRIPT_SPEED    = 0x10;	//スクリプトで駅間速度設定する。
   public const uint CPU_FLG_PLAYER_LINE     = 0x20;		//プレイヤーと競うように走る
   public const uint CPU_FLG_MY_LINE         = 0x40;			//予定線路を譲り合う
+  #endregion
+
+  #region CMD_CTRL
+  /// <summary>
+  /// Script command codes as the comic script files hold them: each is the ScriptCmd number of the
+  /// command whose case in ScriptEngine.UpDateScript handles it.
+  /// </summary>
+  public const int CMD_CTRL_END                            = ScriptCmd.End;
+  public const int CMD_CTRL_BTL_START                      = ScriptCmd.RACE_START;
+  public const int CMD_CTRL_BTL_END                        = ScriptCmd.RACE_END;
+  public const int CMD_CTRL_CHANGE_SCENE                   = ScriptCmd.CHANGE_SCENE;
+  public const int CMD_CTRL_SET_COMIC                      = ScriptCmd.SetComic;
+  public const int CMD_CTRL_SET_COMIC_POS                  = ScriptCmd.ComicPos;
+  public const int CMD_CTRL_SET_COMIC_ALPHA                = ScriptCmd.ComicAlpha;
+  public const int CMD_CTRL_WAIT_COMIC_ANIM                = ScriptCmd.ComicWait;
+  public const int CMD_CTRL_BLACK_IN_OUT                   = ScriptCmd.Scene_to_Comic;
+  public const int CMD_CTRL_BG_ON_OFF                      = ScriptCmd.Fill_BG;
+  public const int CMD_CTRL_BLACK_OUT_IN                   = ScriptCmd.ComicSceneStop;
+  public const int CMD_CTRL_WAIT_PUSH                      = ScriptCmd.BtnWait;
+  public const int CMD_CTRL_COMIC_WINDOW                   = ScriptCmd.EyeMove;
+  public const int CMD_CTRL_COMIC_WINDOW_SCALE             = ScriptCmd.SetZoom;
+  public const int CMD_CTRL_BG_IN_OUT                      = ScriptCmd.BG_Alpha;
+  public const int CMD_CTRL_WAIT_BG_IN_OUT                 = ScriptCmd.BG_Wait;
+  public const int CMD_CTRL_WAIT_FRAME                     = ScriptCmd.WaitFrame;
+  public const int CMD_CTRL_START_FVT                      = ScriptCmd.FTV_Play;
+  public const int CMD_CTRL_WAIT_END_FVT                   = ScriptCmd.FTV_Wait;
+  public const int CMD_CTRL_CLOSE_MSG_WND                  = ScriptCmd.HideMsgWnd;
+  public const int CMD_CTRL_NOWAIT_STOP_FVT                = ScriptCmd.FTV_End;
+  public const int CMD_CTRL_SKIP                           = ScriptCmd.SkipEventPoint;
+  public const int CMD_CTRL_NO_KEY_PUSH                    = ScriptCmd.SkipEventFlg;
+  public const int CMD_CTRL_WAIT_PLAY_SE                   = ScriptCmd.PlayComicSE;
+  public const int CMD_CTRL_END_COMIC_SE                   = ScriptCmd.StopComicSE;
+  public const int CMD_CTRL_START_ANOTHER_SCRIPT_BGM       = ScriptCmd.PlayComicBGM;
+  public const int CMD_CTRL_ANOTHER_STOP_BGM               = ScriptCmd.StopComicBGM;
+  public const int CMD_CTRL_ANOTHER_CHG_BGM_VOL            = ScriptCmd.VolComicBGM;
+  public const int CMD_CTRL_HIDE_ALL_COMIC                 = ScriptCmd.HideALLComic;
+  public const int CMD_CTRL_CHG_BGM_VOL                    = ScriptCmd.Stage_BGM_Vol;
+  public const int CMD_CTRL_SET_ENE_BOSSMODE               = ScriptCmd.SET_CPU_MODE;
+  public const int CMD_CTRL_IF_CPU_POS2                    = ScriptCmd.CHK_LENGTH;
+  public const int CMD_CTRL_END_IF_CPU_POS2                = ScriptCmd.END_CHK_LENGTH;
+  public const int CMD_CTRL_IF_CPU_POS                     = ScriptCmd.CHK_POSTION;
+  public const int CMD_CTRL_END_IF_CPU_POS                 = ScriptCmd.END_CHK_POSTION;
+  public const int CMD_CTRL_CHANGE_SPEED                   = ScriptCmd.CHANGE_SPEED;
+  public const int CMD_CTRL_RAIN_CAM                       = ScriptCmd.CHANGE_CAM_TYPE;
+  public const int CMD_CTRL_STOP_ALL_BGM                   = ScriptCmd.ShowGoal;
+  public const int CMD_CTRL_CHK_WIN                        = ScriptCmd.CHK_WIN_TRAIN;
+  public const int CMD_CTRL_END_CHK_WIN_LOSE               = ScriptCmd.END_CHK_WINTRAIN;
+  public const int CMD_CTRL_START_TIME_LINE                = ScriptCmd.START_TIME_LINE;
+  public const int CMD_CTRL_WAIT_TIME_LINE                 = ScriptCmd.WAIT_TIME_LINE;
+  public const int CMD_CTRL_FADE_INOUT                     = ScriptCmd.SCREEN_FADE;
+  public const int CMD_CTRL_CHG_SPEED                      = ScriptCmd.TRAIN_SPEED;
+  public const int CMD_CTRL_SC_FLG_ON                      = ScriptCmd.TRAIN_FLG;
+  public const int CMD_CTRL_SET_TRAIN_NORMAL_RIGHT         = ScriptCmd.R_Drift;
+  public const int CMD_CTRL_SET_TRAIN_NORMAL_LEFT          = ScriptCmd.L_Drift;
+  public const int CMD_CTRL_MOVE_TRAIN                     = ScriptCmd.TO_RAIL;
+  public const int CMD_CTRL_SLEEP                          = ScriptCmd.SLEEP_TRAIN;
+  public const int CMD_CTRL_START_SCRIPT                   = ScriptCmd.START_COMIC;
+  public const int CMD_CTRL_CHK_TRAIN_SPEED_U              = ScriptCmd.CHK_TRAIN_SPEED_U;
+  public const int CMD_CTRL_CHK_TRAIN_SPEED_D              = ScriptCmd.CHK_TRAIN_SPEED_D;
+  public const int CMD_CTRL_END_CHK_TRAIN_SPEED_U          = ScriptCmd.END_CHK_TRAIN_SPEED_U;
+  public const int CMD_CTRL_END_CHK_TRAIN_SPEED_D          = ScriptCmd.END_CHK_TRAIN_SPEED_D;
+  public const int CMD_CTRL_BLUR                           = ScriptCmd.SetComic_Blur;
+  public const int CMD_CTRL_CHG_BLUR                       = ScriptCmd.SetComic_Blur_Speed;
+  public const int CMD_CTRL_CHK_POINT_P                    = ScriptCmd.ELSE_CHK_POINT;
+  public const int CMD_CTRL_CHK_POINT_M                    = ScriptCmd.ELSE_IF_CHK_POINT;
+  public const int CMD_CTRL_CHK_POINT_PM                   = ScriptCmd.END_CHK_POINT;
+  public const int CMD_CTRL_SET_COMIC_SHAKE                = ScriptCmd.SHEAK_COMIC;
+  public const int CMD_CTRL_CREAR_STORY                    = ScriptCmd.STORY_OPEN;
+  public const int CMD_CTRL_CLEAR_STORY                    = ScriptCmd.STORY_CLEAR;
+  public const int CMD_CTRL_USE_TRAIN                      = ScriptCmd.CHAR_OPEN;
+  public const int CMD_CTRL_SAVE                           = ScriptCmd.SAVE_GAME;
+  public const int CMD_CTRL_END_CHG_SPEED                  = ScriptCmd.DIS_TRAIN_SPEED;
+  public const int CMD_CTRL_END_SCRIPT                     = ScriptCmd.End_Comic;
+  public const int CMD_CTRL_END_CHK_TRAIN_RAIL             = ScriptCmd.END_WAIT_RAIL;
+  public const int CMD_CTRL_SET_COMIC_SCALE                = ScriptCmd.COMIC_SCALE;
+  public const int CMD_CTRL_LABEL                          = ScriptCmd.FROM;
+  public const int CMD_CTRL_GOTO_SCRIPT                    = ScriptCmd.GOTO;
+  public const int CMD_CTRL_CHK_TRAIN_NO                   = ScriptCmd.CHK_TRAIN_TYPE;
+  public const int CMD_CTRL_CHK_TRAIN_RAIL_U               = ScriptCmd.WAIT_RAIL_ONLY;
+  public const int CMD_CTRL_NOWAIT_START_FVT               = ScriptCmd.FTV_NEXT_PROC;
+  public const int CMD_CTRL_START_BGM                      = ScriptCmd.PLAY_STAGE_BGM;
+  public const int CMD_CTRL_WAIT_SCRIPT_END                = ScriptCmd.ENDWAIT_COMIC;
+  public const int CMD_CTRL_BG_COLOR                       = ScriptCmd.SET_COMIC_BG_COLOR;
+  public const int CMD_CTRL_RETURN_LABEL                   = ScriptCmd.RETURN;
+  public const int CMD_CTRL_SET_3D                         = ScriptCmd.STOP_3D;
+  public const int CMD_CTRL_STOP_BGM                       = ScriptCmd.STOP_STAGE_BGM;
+  public const int CMD_CTRL_TRAIN_UP_DOWN                  = ScriptCmd.TRAIN_UD;
+  public const int CMD_CTRL_WHEEL_FIRE                     = ScriptCmd.SET_WHEEL_FIRE;
+  public const int CMD_CTRL_IS_STORY                       = ScriptCmd.IS_NO_DRAMA;
+  public const int CMD_CTRL_END_ALL_COMIC_SE               = ScriptCmd.STOP_COMIC_SE_ALL;
+  public const int CMD_CTRL_NOWAIT_STOP_FVT2               = ScriptCmd.FTV_END_INHERIT;
+  public const int CMD_CTRL_SC_TRAIN_DIR                   = ScriptCmd.TRAIN_DIR;
+  public const int CMD_CTRL_IS_BTL                         = ScriptCmd.IS_BTL_MODE;
+  public const int CMD_CTRL_IS_FREE_RUN                    = ScriptCmd.IS_FREE_MODE;
+  public const int CMD_CTRL_WIPER_FOLD                     = ScriptCmd.STOP_WIPER;
+  public const int CMD_CTRL_SC_CRASH                       = ScriptCmd.TRUE_CLASH;
+  public const int CMD_CTRL_KATARIN                        = ScriptCmd.KATARIN_RUN;
+  public const int CMD_CTRL_TIME_UI                        = ScriptCmd.DRAW_UI;
+  public const int CMD_CTRL_STOP_SCRIPT_BGM                = ScriptCmd.STOP_SCRIPT_BGM;
+  public const int CMD_CTRL_SET_CPU_BASE                   = ScriptCmd.SET_STATION_NO;
+  public const int CMD_CTRL_CPU_BREAK_D                    = ScriptCmd.SET_CPU_BREAKE;
+  public const int CMD_CTRL_SET_TRAIN_NORMALIZE            = ScriptCmd.Ret_One_Drift;
+  public const int CMD_CTRL_SET_TRAIN_JUMP                 = ScriptCmd.TRAIN_JUMP;
+  public const int CMD_CTRL_STOP_SCRIPT_BGM_TIME           = ScriptCmd.VOL_SCRIPT_BGM;
+  public const int CMD_CTRL_START_BGM_TIME                 = ScriptCmd.PLAY_STAGEBGM_BLOCK;
+  public const int CMD_CTRL_START_SCRIPT_BGM               = ScriptCmd.PLAY_SCRIPT_BGM;
+  public const int CMD_CTRL_CHG_TRAIN_TEX                  = ScriptCmd.CNG_FOR;
+  public const int CMD_CTRL_BODYCHK_MODE                   = ScriptCmd.SET_RAILBLOCK_CHECKER;
+  public const int CMD_CTRL_PLAY_COL_SE                    = ScriptCmd.RAIN_SE;
+  public const int CMD_CTRL_SET_SURPRISE_EFF_TIME          = ScriptCmd.SCRIPT_RAIN;
+  public const int CMD_CTRL_CHK_TRAIN_RAIL                 = ScriptCmd.WAIT_RAIL_MORE_ONLY;
+  public const int CMD_CTRL_CHG_SE_VOL                     = ScriptCmd.SET_SE_VOL;
+  public const int CMD_CTRL_SET_AMB_MODE                   = ScriptCmd.RAIN_PARTICLE;
+  public const int CMD_CTRL_SET_CPU_SPD_MAX                = ScriptCmd.SET_CPU_SPEED;
+  public const int CMD_CTRL_CHANGE_BK                      = ScriptCmd.CNG_FADE_SPRITE;
+  public const int CMD_CTRL_WAIT_INQ                       = ScriptCmd.INQ_WAIT;
+  public const int CMD_CTRL_START_ANOTHER_SCRIPT_BGM_TRACK = ScriptCmd.PLAY_SCRIPT_BGM_TIME;
+  public const int CMD_CTRL_CHG_TRAIN_COLOR                = ScriptCmd.CNG_BODY_COLOR;
+  public const int CMD_CTRL_BTL_TRAIN                      = ScriptCmd.LOAD_TRAIN;
+  public const int CMD_CTRL_CHK_TRAIN_RAIL_B               = ScriptCmd.WAIT_RAIL_MORE_GOTO;
+  public const int CMD_CTRL_CREATE_TRAIN_AURA              = ScriptCmd.CREATE_AURA;
+  public const int CMD_CTRL_CHG_TRAIN_AURA                 = ScriptCmd.AURA_ALPHA;
+  public const int CMD_CTRL_SET_TRAIN_LV_JUMP              = ScriptCmd.SET_LV_JUMP;
+  public const int CMD_CTRL_SC_RAIL_RED                    = ScriptCmd.COPY_TRAIN_POS;
+  public const int CMD_CTRL_CHG_TRAIN_COL                  = ScriptCmd.COL_SET;
+  public const int CMD_CTRL_SC_CPU                         = ScriptCmd.CNG_CPU_TRAIN;
+  public const int CMD_CTRL_BTN_GOTO                       = ScriptCmd.BTN_GOTO;
+  public const int CMD_CTRL_SET_NO_TIME                    = ScriptCmd.NO_TIMESCALE_KOMA;
+  public const int CMD_CTRL_CHG_HUMIKIRI_VOL               = ScriptCmd.HUMIKIRI_VOL;
+  public const int CMD_CTRL_FVT_NO_TIME                    = ScriptCmd.NO_TIMESCALE_FVT;
+  public const int CMD_CTRL_ADD_POINT                      = ScriptCmd.SC_ADD_POINT;
+  public const int CMD_CTRL_IF_POINT                       = ScriptCmd.CHK_SC_POINT;
+  public const int CMD_CTRL_KAISOU_TO_DUEL                 = ScriptCmd.KAISO_TO_DUEL;
+  public const int CMD_CTRL_SHOW_STATION                   = ScriptCmd.SHOW_ST;
+  public const int CMD_CTRL_SET_LIGHT                      = ScriptCmd.SET_LIGHT_OVER;
+  public const int CMD_CTRL_CREATE_STAFF_ROLL              = ScriptCmd.CREATE_STAFFROLL;
+  public const int CMD_CTRL_SHOW_STAFF_ROLL                = ScriptCmd.STAFFROLL_START;
+  public const int CMD_CTRL_STAFF_ROLL_ANIM                = ScriptCmd.WAIT_STAFFROLL;
+  public const int CMD_CTRL_TRAIN_OUTRUN                   = ScriptCmd.SC_OUTRUN;
+  public const int CMD_CTRL_EFF_TAKMIS01                   = ScriptCmd.CREATE_TAKMIS;
+  public const int CMD_CTRL_SET_TAKMIS_POS                 = ScriptCmd.SET_TAKMIS_POS;
+  public const int CMD_CTRL_SET_TAKMIS_ALPHA               = ScriptCmd.SET_TAKMIS_ALPHA;
+  public const int CMD_CTRL_FRONT_DOOR                     = ScriptCmd.FRONT_DOOR;
+  public const int CMD_CTRL_SET_KOMA_DEPTH                 = ScriptCmd.SET_KOMA_DEPTH;
+  public const int CMD_CTRL_CHK_BODY                       = ScriptCmd.AMB_HIT_WAIT;
+  public const int CMD_CTRL_SHOW_RECORD                    = ScriptCmd.ShowRecord;
+  public const int CMD_CTRL_CHG_FIT                        = ScriptCmd.FIT_PER;
+  public const int CMD_CTRL_CRATE_COMIC_LIGGHT             = ScriptCmd.CREATE_COMIC_PC;
+  public const int CMD_CTRL_SET_COMIC_LIGGHT               = ScriptCmd.SET_COMIC_PC;
+  public const int CMD_CTRL_PAUSE_BGM_VOL                  = ScriptCmd.PAUSE_STAGE_BGM;
+  public const int CMD_CTRL_SET_COMIC_KAKAPO               = ScriptCmd.SET_KAKAPO;
+  public const int CMD_CTRL_SET_COMIC_KAKAPO_SHOW          = ScriptCmd.KOMA_KAKAPO;
+  // No ScriptCmd matches these; codes past SCRIPT_CMD_MAX clash with no case and never come from a file.
+  public const int CMD_CTRL_CLEAR_GOTO                     = ScriptCmd.SCRIPT_CMD_MAX + 1;
+  public const int CMD_CTRL_MENU_TO_920                    = ScriptCmd.SCRIPT_CMD_MAX + 2;
+  public const int CMD_CTRL_SC_AUTO_DRIVE                  = ScriptCmd.SCRIPT_CMD_MAX + 3;
+  public const int CMD_CTRL_SC_LOCKON                      = ScriptCmd.SCRIPT_CMD_MAX + 4;
+  public const int CMD_CTRL_SC_TRACK                       = ScriptCmd.SCRIPT_CMD_MAX + 5;
+  public const int CMD_CTRL_SET_ENE_ODATE                  = ScriptCmd.SCRIPT_CMD_MAX + 6;
+  public const int CMD_CTRL_SET_MAP_UI                     = ScriptCmd.SCRIPT_CMD_MAX + 7;
   #endregion
 }

@@ -73,7 +73,7 @@ public class IconRot : MonoBehaviour
 		this.CubeScale.ReStart();
 	}
 
-	public void Select(int no, bool flg)
+	public void Select(int no, bool flg = true)
 	{
 		this.SetFlg(1U << no, flg);
 		this.ChangeColor();

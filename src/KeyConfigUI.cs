@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using GlobalDefine;
 
 /// <summary>
 /// Rebinds one pad's drive and skip keys. GetKey is -1 while idle, 1 to 6 while waiting for a key

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using GlobalDefine;
 
 /// <summary>
 /// LED sign whose title and detail rows come from one shared texture, picked by Index; the title

@@ -15,6 +15,12 @@ public class MenuModeSelect : UIInputTree
         eMusium,
         eOption,
         eEnd,
+        // Names MenuSceneMgr uses for the same modes
+        StoryMode = eStory,
+        LineMode = eFreeRun,
+        TrainMode = eMusium,
+        OptionMode = eOption,
+        ExitMode = eEnd,
     }
     public List<Sprite> MsgOverSprite = new List<Sprite>();
     public MenuSceneMgr mMenuMgr;

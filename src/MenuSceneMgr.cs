@@ -617,6 +617,8 @@ public class MenuSceneMgr : ClassBase
         mPlayMsg.Show();
     }
 
+    // PrevMode's argument: Select (1) steps back inside the book selector
+    public enum eMenu { Select = 1 }
     /// <summary>
     /// Passing 1 means a back step. In Story or Line it only steps back inside the book selector.
     /// Any other value, such as the 2 sent when the options window closes, returns to the top mode
@@ -667,7 +669,7 @@ public class MenuSceneMgr : ClassBase
             StoryTbl story_tbl = SingletonMonoBehaviour<cGameMgr>.Instance.SearchStoryTbl(SelectedStory);
             // In Story mode the cursor starts from the story's own train list. In other modes the
             // default position is used.
-            if (story_tbl != null) mTrainSelect.SetCurPos(story_tbl.TrainList, is_use_cur: true);
+            if (story_tbl != null) mTrainSelect.SetCurPos(story_tbl.TrainList, is_show: true);
         }
         else
         {
@@ -687,7 +689,7 @@ public class MenuSceneMgr : ClassBase
         SelectedStory = select_story;
         SingletonMonoBehaviour<cGameMgr>.Instance.SetStory((MenuModeSelect._MenuMode)SelectedMode, SelectedStory);
         StoryTbl story_tbl = SingletonMonoBehaviour<cGameMgr>.Instance.SearchStoryTbl(SelectedStory);
-        if (story_tbl != null) mTrainSelect.SetCurPos(story_tbl.TrainList, is_use_cur: false);
+        if (story_tbl != null) mTrainSelect.SetCurPos(story_tbl.TrainList, is_show: false);
 
         ToBtl();
     }

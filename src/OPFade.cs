@@ -52,7 +52,7 @@ public class OPFade : MonoBehaviour
 	{
 		// Works on a private copy so shader values set here do not change the shared BaseMat
 		// asset.
-		FadeMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate(BaseMat);
+		FadeMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<Material>(BaseMat);
 		mSprite.material = FadeMat;
 		// Emission modules are fetched once here; FadeIn and FadeOut toggle them instead of
 		// stopping the particle systems.

@@ -61,9 +61,9 @@ public class OpLogo : MonoBehaviour
 
 	private void Awake()
 	{
-		LightMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate(LightBaseMat);
+		LightMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<Material>(LightBaseMat);
 		LightMat.SetFloat("_Speed", 0.8f);
-		LightOverMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate(LightOverBaseMat);
+		LightOverMat = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<Material>(LightOverBaseMat);
 		LightSprite.material = LightMat;
 		LightOverSprite.material = LightOverMat;
 		// Called with no arguments, LightAlpha presumably starts at zero, so the light is hidden

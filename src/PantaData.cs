@@ -39,7 +39,7 @@ public class PantaData : MonoBehaviour
 			mPanta = new Panta[PantaPos.Length];
 			for (int i = 0; i < PantaPos.Length; i++)
 			{
-				Panta p = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate(SingletonMonoBehaviour<cGameMgr>.Instance.PantaSparkParticle);
+				Panta p = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<Panta>(SingletonMonoBehaviour<cGameMgr>.Instance.PantaSparkParticle);
 				
 				SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(PantaPos[i].transform, p.transform);
 				p.gameObject.SetActive(true);

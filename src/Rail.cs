@@ -600,4 +600,16 @@ public class Rail : JointMdl
             KasenchuObject.transform.rotation = Quaternion.Euler(0, JointList[0].rotation.eulerAngles.y, 0);
         }
     }
+
+    /// <summary>
+    /// Called once the piece is placed: switches on the AudioSources the piece carries (crossing bells and the like).
+    /// </summary>
+    public void EnableSound()
+    {
+        AudioSource[] a = GetComponentsInChildren<AudioSource>(true);
+        for (int i = 0; i < a.Length; i++)
+        {
+            a[i].enabled = true;
+        }
+    }
 }

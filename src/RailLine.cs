@@ -7,6 +7,15 @@ using UnityEngine;
 /// </summary>
 public class RailLine : MonoBehaviour
 {
+    /// <summary>
+    /// Bit indices into Rail.mRailFlg (cBit32Array.ChkFlg takes an index); eFlgN is N, as Define.eRailFlg orders them.
+    /// </summary>
+    public static class eFlg
+    {
+        public const int eFlg0 = 0, eFlg1 = 1, eFlg6 = 6, eFlg8 = 8, eFlg9 = 9, eFlg10 = 10;
+        public const int eFlg21 = 21, eFlg22 = 22, eFlg23 = 23, eFlg24 = 24, eFlg25 = 25, eFlg26 = 26, eFlg30 = 30;
+    }
+
     //boneの次(他の線路)
     public List<RailLine> Next = new List<RailLine>();
     //boneの前(他の線路)

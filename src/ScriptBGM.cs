@@ -1,5 +1,5 @@
 using UnityEngine;
-using Define;
+using static Define;
 
 /// <summary>
 /// Wraps one BGM so ComicScript.BGMList can null out a released entry.

@@ -926,7 +926,7 @@ public class ScriptEngine : ClassBase
 
             //--------
             case Define.CMD_CTRL_MOVE_TRAIN:                
-                if (sc.cmd_param.Length >= 3)
+                if (sc.cmd_param.Length >= 4)
                 {
                     SingletonMonoBehaviour<cGameMgr>.Instance.ToRail(
                         (int)sc.cmd_param[(int)Define.CMT.TrainNo],
@@ -3216,7 +3216,7 @@ public class ScriptEngine : ClassBase
                         Inq(sc_line);
                         return false;
                     }
-                    else if(sc.cmd_param[0] == 1 && SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_Top)
+                    else if(sc.cmd_param[0] == 1 && SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_TOP)
                     {
                         Inq(sc_line);
                         return false;

@@ -11,6 +11,16 @@ using static Common;
 //--------------------------------------------------------------------------------------------------------------------------
 public class TrainOrg : ClassBase
 {
+    // TrainCamPos index the script camera modes switch to (driver's view)
+    public const int CAMERA_MODE_SCRIPT = (int)Define.eCamPos.eDriver;
+
+    // mBtlTrain.m_Flg bits the scripts set: SLEEP is the 0x4000 CPURoot and TrainSound test, CUTT is
+    // TRAIN_PARAM_TRUE_OUT, READ_MODE is tested nowhere and sits above bit 31 (clear of Common.Bit32_Btl
+    // and BtlTrain.eFlgNo).
+    public const ulong FLG_SLEEP = Define.TRAIN_PARAM_SLEEP;
+    public const ulong FLG_CUTT = Define.TRAIN_PARAM_TRUE_OUT;
+    public const ulong FLG_READ_MODE = 0x0000002000000000ul;
+
     [Header("車体カラー情報")]
     public BodyColor mBodyColor;
     public int BodyColorIndex;

@@ -119,7 +119,7 @@ public class TrainSound : ClassBase
 		}
 	}
 
-	public void RainSE(float vol, float t)
+	public void RainSE(float vol, float t = 1f)
 	{
 		RainVol.Set(cInter.eInter.eSub, vol * SingletonMonoBehaviour<cGameMgr>.Instance.MasterRainVol, t);
 		// Playback starts only once RainBGM has loaded; until then only the target volume is
@@ -193,8 +193,8 @@ public class TrainSound : ClassBase
 		mAudio.volume = sound_vol * mgr_vol;
 		mSEAudio.volume = mgr_vol;
 		mBridghAudio.volume = sound_vol * BridghVol.Get();
-		MoterPlayer.OverRideVol(mgr_vol * mgr_vol, is_reset: false);
-		mRainAudio.OverRideVol(SingletonMonoBehaviour<cGameMgr>.Instance.GetRainVol() * RainVol.Get() * mgr_vol * mgr_vol, is_reset: false);
+		MoterPlayer.OverRideVol(mgr_vol * mgr_vol, is_master_bgm: false);
+		mRainAudio.OverRideVol(SingletonMonoBehaviour<cGameMgr>.Instance.GetRainVol() * RainVol.Get() * mgr_vol * mgr_vol, is_master_bgm: false);
 		// Motor and running sounds are not restarted while flag 16384 is set.
 		if (!train.mBtlTrain.ChkFlg(16384uL))
 		{

@@ -622,7 +622,7 @@ public class TrainWheel : MonoBehaviour
         if( CamTargetFlg )  return;
 
         //全体の底上げ
-        ParentTrack.AddTrack( 0, 0, true );
+        ParentTrack.AddTrack( 0, 0, true, 0f );
 		Old_Add = 0f;
 
         if (PrevWheel != null)

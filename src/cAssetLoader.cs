@@ -467,7 +467,7 @@ public class cAssetLoader : ClassBase
     //------------------------------------------------------------------------
     // Texture2D
     //------------------------------------------------------------------------
-    public Texture2D LoadTex( AssetBundle ab , string file_name , FilterMode fil)
+    public Texture2D LoadTex( AssetBundle ab , string file_name , FilterMode fil = FilterMode.Bilinear)
     {
 	    TextAsset t = LoadTextAsset(ab , file_name);
 

@@ -129,6 +129,23 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
     /// BtlStart, BtlEnd, NoRun and AddFreeModePoint test these. ReleaseGameRes clears all of them.
     /// </summary>
     private cBit32 MgrFlg = new cBit32();
+    // Names for MgrFlg bits. The code sets 1, 2, 4, 8 and 16 as literals (Define.MGR_FLG_*); BtlStart sets
+    // 2|4, so the race-start names take those. The others are only set under these names, or tested and
+    // set by nothing, and take bits no MGR_FLG_* uses.
+    public const uint FLG_BTL_START = Define.MGR_FLG_RACE_START;
+    public const uint FLG_TIME_UI = 0x00000020;
+    public const uint FLG_NO_MAP = 0x00000040;
+    public const uint FLG_AMB_SKY = 0x00000080;
+    public static class eFLG
+    {
+        public const uint ON_CONTROL = Define.MGR_FLG_RACE_START;
+        public const uint ON_INGAME = 0x00000100;
+    }
+    public static class eFlgNo
+    {
+        public const uint eHi_FPS = 0x00000200;
+        public const uint eCPU_RAIL = Define.MGR_FLG_CPU_DRIFT_CHK;
+    }
     public bool IsFog = true;
     public float FogDensity = 0.005f;
     public float LongFogDensity = 0.001f;
@@ -4214,7 +4231,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             mComicMgr.mScriptEngine.mCpuCheckerMgr.CPUTrain = mTrainOrg[1];
         }
 
-        mRailMgr.mRailBlockMgr.ChangeBlock(mTrainOrg[0].Dir, mTrainOrg[0].GetTopTrainBody().GetTopRailLine().Parent.BlockNo, -1, 1, RailLineBlock.eBlockType.ePlayer);
+        mRailMgr.mRailBlockMgr.ChangeBlock(mTrainOrg[0].Dir, mTrainOrg[0].GetTopTrainBody().GetTopRailLine().Parent.BlockNo, -1, 1, (int)RailLineBlock.eBlockType.ePlayer);
 
         if (TrainUI != null)
         {

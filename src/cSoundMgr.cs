@@ -1,5 +1,5 @@
 using UnityEngine;
-using Define;
+using static Define;
 /// <summary>
 /// Owns the music, sound-effect and voice players.
 /// </summary>
