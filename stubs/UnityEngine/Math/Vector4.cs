@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
 
 		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
+		public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
 
 		public static bool operator ==(Vector4 a, Vector4 b) { float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z, dw = a.w - b.w; return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f; }
 		public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
