@@ -1,0 +1,72 @@
+// Runs the frame loop for the start and for the tests: boots the scene, feeds scheduled keys and inspector presses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public sealed class Player
+	{
+		readonly SortedDictionary<int, List<Action>> schedule = new SortedDictionary<int, List<Action>>();
+		public int Frame { get; private set; }
+
+		public Player(string gameFolder)
+		{
+			Scene.Boot(gameFolder);
+		}
+
+		public void At(int frame, Action action)
+		{
+			if (!schedule.TryGetValue(frame, out var list)) schedule[frame] = list = new List<Action>();
+			list.Add(action);
+		}
+
+		// "FRAME:KEY[:HOLD]": the key goes down on FRAME and up HOLD frames later (default 1)
+		public void Key(string spec)
+		{
+			var p = spec.Split(':');
+			int frame = int.Parse(p[0]);
+			var key = (KeyCode)Enum.Parse(typeof(KeyCode), p[1], true);
+			int hold = p.Length > 2 ? int.Parse(p[2]) : 1;
+			At(frame, () => EngineLoop.SetKey(key, true));
+			At(frame + hold, () => EngineLoop.SetKey(key, false));
+		}
+
+		// "FRAME:Component.Method": presses the inspector [Button] that names Method
+		public void Press(string spec)
+		{
+			int colon = spec.IndexOf(':');
+			int frame = int.Parse(spec.Substring(0, colon));
+			string target = spec.Substring(colon + 1);
+			At(frame, () => Inspector.Press(target));
+		}
+
+		public void Step()
+		{
+			if (schedule.TryGetValue(Frame, out var list))
+			{
+				schedule.Remove(Frame);
+				foreach (var a in list) a();
+			}
+			EngineLoop.Step();
+			Frame++;
+		}
+
+		// runs until Application.Quit, or for the given number of frames (negative: no limit)
+		public void Run(int frames)
+		{
+			while (!EngineLoop.QuitRequested && (frames < 0 || Frame < frames)) Step();
+		}
+
+		// runs until the condition holds; false if max frames pass or the game quits first
+		public bool RunUntil(Func<bool> done, int max)
+		{
+			for (int i = 0; i < max && !EngineLoop.QuitRequested; i++)
+			{
+				if (done()) return true;
+				Step();
+			}
+			return done();
+		}
+	}
+}
