@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Host
 {
-	public static class Prefabs
+	public static partial class Prefabs
 	{
 		public static void Register()
 		{
@@ -27,10 +27,29 @@ namespace Host
 			Add<TrackFirePrefab>("Prefab/LeftTrackFire", "mTrackFire");
 			Add<TrackFirePrefab>("Prefab/RightTrackFire", "mTrackFire");
 			Add<TrainAura>("Prefab/TrainAura", "FrontMesh BackMesh SideMesh mParticle FrontMat BackMat SideMat");
+			Add<YNWnd>("Prefab/PauseWnd", "WndLabel YesBtn.* NoBtn.* OtherBtn.*");
+			foreach (var sky in new[] { "Sky/Space_Nebula_Red", "Sky/FantasySky_Night1" })
+				EngineLoop.RegisterResource(sky, () => Blank.Mat(sky.Substring(4)));
+			RegisterTrains();
+			RegisterOpening();
+			RegisterMenu();
+			RegisterOptions();
+			RegisterRace();
+			RegisterStory();
+			RegisterTools();
 		}
 
+		// each job's prefabs, in a file of their own (Prefabs.<Job>.cs)
+		static partial void RegisterTrains();
+		static partial void RegisterOpening();
+		static partial void RegisterMenu();
+		static partial void RegisterOptions();
+		static partial void RegisterRace();
+		static partial void RegisterStory();
+		static partial void RegisterTools();
+
 		// a prefab: an object carrying T, with the named fields wired (Blank.Wire)
-		static void Add<T>(string path, string spec = null) where T : Component
+		public static void Add<T>(string path, string spec = null) where T : Component
 		{
 			EngineLoop.RegisterResource(path, () =>
 			{
