@@ -13,9 +13,8 @@ namespace Host
 			Add<EventCheckerMgr>("Prefab/EventCheckerMgr");
 			Add<StationCheckerMgr>("Prefab/StationChkMgr");
 			Add<StationName>("Prefab/StationName");
-			Add<TrainWheel>("Prefab/CamTarget");
 			Add<Koma>("Prefab/ComicKoma", "Tex ShakeObject");
-			Add<Transform>("Prefab/ScriptPage");
+			Add<ScriptLine>("Prefab/ScriptPage", "ZoomTree ComicTree");
 			Add<MsgWnd>("Prefab/MsgWnd", "BG MsgOffset MsgText FVTTree");
 			Add<Controll>("Prefab/Controll");
 			Add<cLineWorkParticle>("Prefab/LineWorkParticle", "LineParticle m_Cam");
@@ -24,8 +23,8 @@ namespace Host
 			Add<BodyHitEffect>("Prefab/BodyHitParticle", "particles[1]");
 			Add<BodyFireParticleEntity>("Prefab/BodyFireParticle", "MainParticle[1]");
 			Add<Panta>("Prefab/PantaSparkParticle", "Collider SparkPos SparkObject RotTree SparckMesh0 SparckMesh1 SparkParticle RainParticle");
-			Add<TrackFirePrefab>("Prefab/LeftTrackFire", "mTrackFire");
-			Add<TrackFirePrefab>("Prefab/RightTrackFire", "mTrackFire");
+			Add<TrackFirePrefab>("Prefab/LeftTrackFire", "mTrackFire.*");
+			Add<TrackFirePrefab>("Prefab/RightTrackFire", "mTrackFire.*");
 			Add<TrainAura>("Prefab/TrainAura", "FrontMesh BackMesh SideMesh mParticle FrontMat BackMat SideMat");
 			Add<YNWnd>("Prefab/PauseWnd", "WndLabel YesBtn.* NoBtn.* OtherBtn.*");
 			foreach (var sky in new[] { "Sky/Space_Nebula_Red", "Sky/FantasySky_Night1" })

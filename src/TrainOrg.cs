@@ -866,6 +866,10 @@ public class TrainOrg : ClassBase
         CamShake.SetEnd();
 
         InitDriftParam();
+
+        //  CPU加減速の割り (近距離の値から。0から始めると最初の割り算が0割りになる)
+        CPUAddPer.Set(6f);
+        CPUBreakePer.Set(4f);
     }
     //--------------------------------------------------------------------------------------------------------------------------
     // 名　前： OnDestroy   機　能：破棄時

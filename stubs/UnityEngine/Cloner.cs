@@ -115,7 +115,7 @@ namespace UnityEngine
 					}
 					else if (IsSerializedField(f))
 					{
-						f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
+						f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0, f.GetValue(dst)));
 					}
 				}
 			}
@@ -186,7 +186,7 @@ namespace UnityEngine
 		// copies a serialized value: Unity Object references re-pointed into the clone, collections and
 		// [Serializable] classes copied deeply; a null string/array/list/class comes back empty, as
 		// Unity's serialization gives it
-		static object CopyValue(object v, Type ft, Dictionary<Object, Object> map, int depth)
+		static object CopyValue(object v, Type ft, Dictionary<Object, Object> map, int depth, object into = null)
 		{
 			if (typeof(Object).IsAssignableFrom(ft))
 			{
@@ -221,7 +221,9 @@ namespace UnityEngine
 				catch (MissingMethodException) { v = FormatterServices.GetUninitializedObject(ft); }
 				return CopySerializableObject(v, v, map, depth + 1, true);
 			}
-			object dst = ft.IsValueType ? v : CreateLike(v);
+			// a [Serializable] class is read into the object the new component's constructor made, so state it
+			// keeps in unserialized fields (made by its own constructor) survives, as it does in Unity
+			object dst = ft.IsValueType ? v : into != null && into.GetType() == v.GetType() ? into : CreateLike(v);
 			return CopySerializableObject(v, dst, map, depth + 1, false);
 		}
 
@@ -237,7 +239,7 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(Fields))
 				{
 					if (!IsSerializedField(f)) continue;
-					f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, depth));
+					f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, depth, f.GetValue(dst)));
 				}
 			return dst;
 		}

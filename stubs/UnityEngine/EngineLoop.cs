@@ -347,6 +347,7 @@ namespace UnityEngine
 				}
 				object cur = top.Current;
 				if (cur is IEnumerator nested) { c.m_Stack.Push(nested); continue; }
+				if (cur is Coroutine finished && finished.m_Done) continue;   // a routine already over is not waited for
 				c.m_Wait = cur;
 				c.m_WaitFrame = Time.frameCount;
 				if (cur is WaitForSeconds w) c.m_WaitTime = Time.time + w.m_Seconds;
