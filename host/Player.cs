@@ -1,6 +1,7 @@
-// Runs the frame loop for the start and for the tests: boots the scene, feeds scheduled keys and inspector presses.
+// Runs the frame loop for the start and for the tests: boots the scene, feeds scheduled keys, mouse clicks and inspector presses.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -39,6 +40,30 @@ namespace Host
 			int frame = int.Parse(spec.Substring(0, colon));
 			string target = spec.Substring(colon + 1);
 			At(frame, () => Inspector.Press(target));
+		}
+
+		// "FRAME:Component.field[.field...]": a mouse click on the UI object that path names (the scene's component,
+		// then its fields), as NGUI's event camera sends it to an active object: hover and press on FRAME, release
+		// and click on the next frame
+		public void Click(string spec)
+		{
+			int colon = spec.IndexOf(':');
+			int frame = int.Parse(spec.Substring(0, colon));
+			string path = spec.Substring(colon + 1);
+			At(frame, () => { Send(path, "OnHover", true); Send(path, "OnPress", true); });
+			At(frame + 1, () => { Send(path, "OnPress", false); Send(path, "OnClick"); });
+		}
+
+		static void Send(string path, string message, params object[] args)
+		{
+			var names = path.Split('.');
+			object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
+			for (int i = 1; i < names.Length && o != null; i++)
+				o = o.GetType().GetField(names[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+			var go = (o as Component)?.gameObject;
+			if (go == null || !go.activeInHierarchy) return;
+			foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>())
+				if (mb.gameObject == go) EngineLoop.CallMessage(mb, message, args);
 		}
 
 		public void Step()

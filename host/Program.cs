@@ -1,5 +1,5 @@
 // The start: does Unity's part for the game's scripts (loads the first scene, runs frames, feeds input) and no more.
-// Usage: Host.exe [game folder] [--frames N] [--key FRAME:KEY[:HOLD]]... [--press FRAME:Component.Method]...
+// Usage: Host.exe [game folder] [--frames N] [--key FRAME:KEY[:HOLD]]... [--click FRAME:Component.field...]... [--press FRAME:Component.Method]...
 // Keys (KeyCode names) may also come on standard input, one "FRAME:KEY[:HOLD]" a line.
 using System;
 using System.Collections.Generic;
@@ -16,11 +16,13 @@ namespace Host
 			int frames = -1;
 			var keys = new List<string>();
 			var presses = new List<string>();
+			var clicks = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--frames") frames = int.Parse(args[++i]);
 				else if (args[i] == "--key") keys.Add(args[++i]);
 				else if (args[i] == "--press") presses.Add(args[++i]);
+				else if (args[i] == "--click") clicks.Add(args[++i]);
 				else folder = args[i];
 			}
 			if (Console.IsInputRedirected)
@@ -32,6 +34,7 @@ namespace Host
 			var player = new Player(folder);
 			foreach (var k in keys) player.Key(k);
 			foreach (var p in presses) player.Press(p);
+			foreach (var c in clicks) player.Click(c);
 			player.Run(frames);
 			return 0;
 		}

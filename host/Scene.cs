@@ -30,12 +30,13 @@ namespace Host
 				mComicMgr mComicMgr.mScriptEngine.BG mComicMgr.mScriptEngine.mScriptCam mComicMgr.mScriptEngine.mScriptAudio mComicMgr.mScriptEngine.RailBuffPos[4]
 				mComicMgr.mScriptEngine.mScriptCam.CamTargetOffset[2] mComicMgr.mScriptEngine.mScriptCam.CamPos
 				mComicMgr.mScriptEngine.mScriptCam.TargetPos mComicMgr.mScriptEngine.mScriptCam.KoteiCamTrans
-				mComicMgr.mScriptEngine.mScriptCam.KoteiCamTargetTrans mComicMgr.mPanel
+				mComicMgr.mScriptEngine.mScriptCam.KoteiCamTargetTrans mComicMgr.mPanel mComicMgr.ComicKomaTree
 				mSceneMgr.RainTree mSceneMgr.RainDirTree mSceneMgr.RainRot
 				mRailMgr.sCollider mRailMgr.BlockTree mRailMgr.mKoukoku1x1 mRailMgr.mKoukoku2x1
 				mRailMgr.TrainBox1P mRailMgr.TrainBox2P
 				SceneTex SceneTree Scene4KTree SceneUITree FVTTree TrainUITree TitleTree PauseTree");
 			mgr.mComicMgr.mScriptEngine.BuffPosRail = new Rail[4];
+			mgr.mComicMgr.mScriptEngine.ParentMgr = mgr.mComicMgr;
 			Cameras(mgr.mSceneMgr);
 			mgr.mMainCamera = mgr.mSceneMgr.mMainCamera;
 			mgr.LightCam = mgr.mSceneMgr.mLightCamera;
@@ -78,6 +79,8 @@ namespace Host
 			s.mRainWindowCam.RailCam = s.RainCam;
 			s.mRainWindowCam.mMainCamera = m;
 			flash.mMainCamera = m; flash.mCam = s.m2DFlashCamera;
+			// the 2D flash camera finishes the picture the screen shows (m_LastTex = GetSceneTex): it takes the screenshot
+			flash.gameObject.AddComponent<ScreenCaptureChk>().ChkCam = s.m2DFlashCamera;
 			s.mEffectCamera.mCam = s.EffectCam;
 			s.mEffectCameraLong.mCam = s.LongEffectCam;
 			s.mDustCamera.DustCam = s.DustCam;

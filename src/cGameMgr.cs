@@ -3428,9 +3428,9 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
     }
 
     /// <summary>
-    /// Outside play mode, the stage's events are loaded synchronously for the editor. LoadStageComp
-    /// is called here with the open result. When this runs in play mode, the coroutine has only
-    /// just started at this point.
+    /// Outside play mode, the stage's events are loaded synchronously for the editor, and
+    /// LoadStageComp is called here with the open result. In play mode a stage that opens is left to
+    /// the coroutine, which calls LoadStageComp once the comics are loaded.
     /// </summary>
     public void LoadStage(string t)
     {
@@ -3454,7 +3454,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             }
         }
 
-        if (LoadStageComp != null)
+        if (LoadStageComp != null && (!flg || !Application.isPlaying))
         {
             LoadStageComp(flg);
         }
@@ -3639,15 +3639,6 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
                         OpenPause();
                     }
                 }
-            }
-        }
-
-        // Escape Key
-        if (mControll != null)
-        {
-            if (mControll.KeyBord_Escape > 0)
-            {
-                GameEnd();
             }
         }
 
