@@ -19,9 +19,11 @@ namespace Host
 				.FirstOrDefault(b => b.Function == method);
 			if (button == null) throw new ArgumentException("no [Button] calls " + target);
 			var comp = UnityEngine.Object.FindObjectOfType(type) ?? new GameObject(type.Name).AddComponent(type);
-			var m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			// the overload that takes the button's parameters
+			var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.First(x => x.Name == method && x.GetParameters().Length == button.Parameters.Length);
 			Debug.Log("Press " + target);
-			return m.Invoke(comp, m.GetParameters().Length == 0 ? null : button.Parameters);
+			return m.Invoke(comp, button.Parameters.Length == 0 ? null : button.Parameters);
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace Host
 			var root = Blank.Obj("GameRoot", null);
 			var mgr = Blank.Make<cGameMgr>("GameMgr", root.transform);
 			Blank.Wire(mgr, root.transform, @"
-				mLoadingBar.* mFade.* mListener Loader mDataMgr mMaterialMgr mStageTblMgr mInfoMsgMgr.InfoList[3].* mScreeenCapture
+				mLoadingBar.* mFade.* mListener Loader mDataMgr mMaterialMgr mStageTblMgr mInfoMsgMgr.InfoList[3].* mScreeenCapture mLoadURLMgr
 				SoundMgr.BGM_Player[4].Loop_Player SoundMgr.SE_Player SoundMgr.SysSE_Player SoundMgr.VoPlayer[2]
 				mComicMgr mComicMgr.mScriptEngine.BG mComicMgr.mScriptEngine.mScriptCam mComicMgr.mScriptEngine.mScriptAudio mComicMgr.mScriptEngine.RailBuffPos[4]
 				mComicMgr.mScriptEngine.mScriptCam.CamTargetOffset[2] mComicMgr.mScriptEngine.mScriptCam.CamPos

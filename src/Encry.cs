@@ -130,7 +130,7 @@ public class Encry : MonoBehaviour {
     static char[] _Decry(byte[] p, byte analysis) {
         List<char> encry = new List<char>();
         for (int i = 0; i < p.Length; i++) {
-            encry.Add((char)((byte)255 - p[i] - analysis));
+            encry.Add((char)(byte)((byte)255 - p[i] - analysis));
         }
         return encry.ToArray();
     }
