@@ -19,7 +19,7 @@ namespace Host
 			Add<Controll>("Prefab/Controll");
 			Add<cLineWorkParticle>("Prefab/LineWorkParticle", "LineParticle m_Cam");
 			Add<FVT_Mgr>("Prefab/FVT_Mgr");
-			Add<FVT>("Prefab/FVT", "ShakeTree FaceTex VoPlayer");
+			Add<FVT>("Prefab/FVT", "ShakeTree FaceTex");
 			Add<BodyHitEffect>("Prefab/BodyHitParticle", "particles[1]");
 			Add<BodyFireParticleEntity>("Prefab/BodyFireParticle", "MainParticle[1]");
 			Add<Panta>("Prefab/PantaSparkParticle", "Collider SparkPos SparkObject RotTree SparckMesh0 SparckMesh1 SparkParticle RainParticle");

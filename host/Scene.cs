@@ -30,11 +30,13 @@ namespace Host
 				mComicMgr mComicMgr.mScriptEngine.BG mComicMgr.mScriptEngine.mScriptCam mComicMgr.mScriptEngine.mScriptAudio mComicMgr.mScriptEngine.RailBuffPos[4]
 				mComicMgr.mScriptEngine.mScriptCam.CamTargetOffset[2] mComicMgr.mScriptEngine.mScriptCam.CamPos
 				mComicMgr.mScriptEngine.mScriptCam.TargetPos mComicMgr.mScriptEngine.mScriptCam.KoteiCamTrans
-				mComicMgr.mScriptEngine.mScriptCam.KoteiCamTargetTrans mComicMgr.mPanel mComicMgr.ComicKomaTree
+				mComicMgr.mScriptEngine.mScriptCam.KoteiCamTargetTrans mComicMgr.mPanel mComicMgr.ComicKomaTree mComicMgr.mAudioPlayerList[4].Player
 				mSceneMgr.RainTree mSceneMgr.RainDirTree mSceneMgr.RainRot
 				mRailMgr.sCollider mRailMgr.BlockTree mRailMgr.mKoukoku1x1 mRailMgr.mKoukoku2x1
 				mRailMgr.TrainBox1P mRailMgr.TrainBox2P
 				SceneTex SceneTree Scene4KTree SceneUITree FVTTree TrainUITree TitleTree PauseTree");
+			// the base shaders MaterialMgr makes the table materials (body colours) from, in ShaderType order
+			mgr.mMaterialMgr.BaseShader = new System.Collections.Generic.List<Shader> { Shader.Find("Lux"), Shader.Find("Standard"), Shader.Find("Unlit/Texture") };
 			mgr.mComicMgr.mScriptEngine.BuffPosRail = new Rail[4];
 			mgr.mComicMgr.mScriptEngine.ParentMgr = mgr.mComicMgr;
 			Cameras(mgr.mSceneMgr);
