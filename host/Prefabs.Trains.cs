@@ -185,6 +185,7 @@ namespace Host
 			col.mCollider = box;
 			d.ColList = new[] { col };
 			d.RainSplushTransform = Node("RainSplush", root, BogieGap * 0.5f + CouplerGap);
+			d.mRainSplushChecker = Blank.Make<ObjLengthChecker>("RainSplushChecker", root);
 			d.mBodyAudio = Blank.Make<AudioSource>("BodyAudio", root);
 			d.FireTree = Node("FireTree", root);
 			Blank.Wire(d, "FireLight D37_Decal D39_Decal D37_Smoke D39_Smoke");

@@ -26,10 +26,11 @@ public class RaceTest
 
 	// the stage's first ComicScript row, event 1000, is the script its race starts with, and 1001 the goal's. The
 	// story's own scripts are not the race's, so the race is given two of its own: 1000 starts the race, 1001 ends.
-	static Player ToMenu()
+	static Player ToMenu(Action<string> prepare = null)
 	{
 		var player = Game.Boot(folder =>
 		{
+			prepare?.Invoke(folder);
 			var comic = Path.Combine(folder, "Demo_GameData", "comic");
 			File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
 			File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Script(Define.CMD_CTRL_END));
@@ -137,6 +138,24 @@ public class RaceTest
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
 		Assert.Null(Mgr.mTrainOrg);
 		Assert.False(EngineLoop.QuitRequested);
+	}
+
+	// on a rain story each train's bodies throw splashes (ObjLengthMgr) at the other train's checker; one that reaches
+	// it rains on that train's windows and plays its hit sound
+	[Fact]
+	public void OnARainStoryTheSplashesThrownByOneTrainHitTheOther()
+	{
+		var player = StartRace(ToMenu(folder =>
+		{
+			string tbl = Path.Combine(folder, "Demo_GameData", "tbl", "story_tbl.txt");
+			File.WriteAllText(tbl, File.ReadAllText(tbl).Replace("hx200_1\t0\t31", "hx200_1\t1\t31"));
+		}));
+		TrainOrg me = Mgr.mTrainOrg[0], cpu = Mgr.mTrainOrg[1];
+		player.Run(player.Frame + 10);
+		Assert.Equal(0f, me.RainHitSoundTime);
+
+		foreach (var body in cpu.BodyList) body.mTrainBodyData.StartRainSplush();
+		Assert.True(player.RunUntil(() => me.RainHitSoundTime > 0f, 60));
 	}
 
 	// the CPU's speed-up divisor eases from its near value; started from 0, its first step divided by zero and threw
