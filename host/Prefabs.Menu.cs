@@ -36,56 +36,5 @@ namespace Host
 			icon.Icon[0].sharedMaterials = new[] { Blank.Mat(name + "0"), Blank.Mat(name + "1") };
 			return icon.gameObject;
 		}
-
-		// ---- the book ring (story/line select, issue 8) ----
-		static BookSelect BookSelectTree(MenuSceneMgr menu)
-		{
-			var books = Blank.Make<BookSelect>("BookSelect", menu.transform);
-			Blank.Wire(books, "Rot");
-			books.mMenuMgr = menu;
-			EngineLoop.RegisterResource("Prefab/Book1", () => Book("Book1", false));
-			EngineLoop.RegisterResource("Prefab/Book2", () => Book("Book2", true));
-			return books;
-		}
-
-		static GameObject Book(string name, bool two)
-		{
-			var book = Blank.Make<BookIcon>(name, null);
-			Blank.Wire(book, "Offset Rot PosY1 PosY2 ScaleObject[1] BookMesh[1] NoneMesh[1] ClearObject[1] Book2Mesh[" + (two ? 1 : 0) + "]");
-			return book.gameObject;
-		}
-
-		// ---- the train select (issue 8) ----
-		static TrainSelect TrainSelectTree(MenuSceneMgr menu)
-		{
-			var trains = Blank.Make<TrainSelect>("TrainSelect", menu.transform);
-			Blank.Wire(trains, "TrainIconTree TrainPos[2] mCharaSelChara[2].*");
-			trains.mMenuMgr = menu;
-			Add<IconRot>("Prefab/IconBox", "Rot ScaleTree PosY1 PosY2 Img[1] Cur[4]");
-			Add<SelectTrain>("Prefab/SelectTrain");
-			Add<IconUser>("Prefab/IconUser", "Offset mMesh");
-			Add<SelectTrainMgr>("Prefab/SelectTrainMgr");
-			return trains;
-		}
-
-		// ---- the option window (J3-J5, the options job's; handed over as one piece) ----
-		static OptionWnd OptionWndTree(MenuSceneMgr menu)
-		{
-			var wnd = Blank.Make<OptionWnd>("OptionWnd", menu.transform);
-			Blank.Wire(wnd, @"* LangBtn.* ResBtn.* FullScreenBtn.* HDRBtn.* RainBtn.* RefBtn.* MusicBtn.* KeyConfigBtn.* OPTrainBtn.*
-				VerChkBtn.* SaveBtn.* CloseBtn.* BGMVolBtn.* SEVolBtn.* RainVolBtn.* OtherVolBtn.*
-				mSelectWnd.* mSelectWnd.CloseBtn.*
-				mCustomMusicWnd.* mCustomMusicWnd.SaveBtn.* mCustomMusicWnd.CloseBtn.* mCustomMusicWnd.DefaultBtn.*
-				mMusicSelWnd.* mMusicSelWnd.CloseBtn.* mMusicSelWnd.MoreMusicBtn.*
-				mMusiumWnd.* mMusiumWnd.CloseBtn.*
-				mKeyConfigUI.* mKeyConfigUI.CloseBtn.* mKeyConfigUI.DefaultBtn.* mKeyConfigUI.ABtn.* mKeyConfigUI.BBtn.* mKeyConfigUI.CBtn.*
-				mKeyConfigUI.LBtn.* mKeyConfigUI.RBtn.* mKeyConfigUI.SkipBtn.* mKeyConfigUI.InputCloseBtn.*
-				ResoRefSel.* ResoRefSel.Left.* ResoRefSel.Right.* ResoRefSel.ClumBtn.*
-				DrawSel.* DrawSel.Left.* DrawSel.Right.* DrawSel.ClumBtn.*");
-			Add<SelWndEntity>("prefab/SelEntity", "mBtn.*");
-			Add<MusicSelEntity>("prefab/MusicSelEntity", "* mBtn.*");
-			Add<MusicInfoEntity>("prefab/MusicInfoEntity", "* PlayBtn.* SelectBtn.* URLBtn.* BlockBtn.*");
-			return wnd;
-		}
 	}
 }

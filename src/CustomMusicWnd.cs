@@ -71,8 +71,8 @@ public class CustomMusicWnd : UIInputTree {
       }
     }
     mMusicSelEntityList.Clear();
-    // This assumes Create has run. Calling Remove before Create dereferences a null mMusicPrefab.
-    DestroyImmediate(mMusicPrefab.gameObject);
+    // Remove may come before Create (the menu torn down while it is still being built).
+    if ( mMusicPrefab != null ) DestroyImmediate(mMusicPrefab.gameObject);
     mMusicPrefab = null;
   }
 	//=========================================================================

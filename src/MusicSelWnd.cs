@@ -38,7 +38,7 @@ public class MusicSelWnd : UIInputTree {
 			}
 		}
 		mMusicInfoList.Clear();
-		DestroyImmediate( MusicInfoPrefab.gameObject );
+		if ( MusicInfoPrefab != null ) DestroyImmediate( MusicInfoPrefab.gameObject );
 		MusicInfoPrefab = null;
 		SingletonMonoBehaviour<cGameMgr>.Instance.RemoveBGM( ChkBGM );
 	}

@@ -347,7 +347,7 @@ public class OptionWnd : UIInputTree
 		FullScreenBtn.Set(Screen.fullScreen, 0f);
 		HDRBtn.Set(cGameMgr.Instance.mSaveData.IsLightEffect(), 0f);
 		RainBtn.Set(cGameMgr.Instance.mSaveData.IsRain(), 0f);
-		RefBtn.Set(cGameMgr.Instance.mSaveData.IsRain(), 0f);
+		RefBtn.Set(cGameMgr.Instance.mSaveData.IsRef(), 0f);
 		OPTrainBtn.Set(cGameMgr.Instance.mSaveData.IsOpTrainRand(), 0f);
 		
 		// Sliders are assigned after Awake registered onChange, so these assignments can run the
@@ -463,6 +463,7 @@ public class OptionWnd : UIInputTree
 	}
 	void CloseKeyConfig()
 	{
+		cGameMgr.Instance.SaveKeyconfig();
 		DelChild();
 	}
 	void OpenVerChk()
