@@ -17,6 +17,9 @@ namespace Host
 		static OptionWnd OptionWndTree(MenuSceneMgr menu)
 		{
 			var wnd = Blank.Make<OptionWnd>("OptionWnd", menu.transform);
+			// the museum's overlay shows while the option window is hidden: it stands beside it, hidden until shown
+			wnd.mMusiumWnd = Blank.Make<MusiumWnd>("MusiumWnd", menu.transform);
+			wnd.mMusiumWnd.gameObject.SetActive(false);
 			Blank.Wire(wnd, @"* LangBtn.* ResBtn.* FullScreenBtn.* HDRBtn.* RainBtn.* RefBtn.* MusicBtn.* KeyConfigBtn.* OPTrainBtn.*
 				VerChkBtn.* SaveBtn.* CloseBtn.* BGMVolBtn.* SEVolBtn.* RainVolBtn.* OtherVolBtn.*
 				mSelectWnd.* mSelectWnd.CloseBtn.*

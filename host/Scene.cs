@@ -44,7 +44,8 @@ namespace Host
 			mgr.LightCam = mgr.mSceneMgr.mLightCamera;
 			mgr.mAmbMgr = mgr.mRailMgr.gameObject.AddComponent<AmbMgr>();
 			mgr.mMdlMgr = mgr.mRailMgr.gameObject.AddComponent<MdlMgr>();
-			foreach (var info in mgr.mInfoMsgMgr.InfoList) info.Parent = mgr.mInfoMsgMgr;
+			// the notice slots wait hidden until a notice takes one
+			foreach (var info in mgr.mInfoMsgMgr.InfoList) { info.Parent = mgr.mInfoMsgMgr; info.gameObject.SetActive(false); }
 			Blank.Wire(mgr.mMdlMgr, "MdlTree");
 			return root;
 		}

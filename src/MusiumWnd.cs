@@ -39,12 +39,13 @@ public class MusiumWnd : UIInputTree
 	}
 
 	/// <summary>
-	/// Ignored while a fade runs or the UI is blocked, like the return key in MenuSceneMgr.
+	/// Ignored while a fade runs, like the return key in MenuSceneMgr (the button has already blocked the UI for
+	/// its own press).
 	/// </summary>
 	void OnClose()
 	{
 		if (!IsActiveMode() || !mMenuSceneMgr.MusiumMode) return;
-		if (!cGameMgr.Instance.mFade.IsFadeStop() || cGameMgr.Instance.UIBlockTime > 0) return;
+		if (!cGameMgr.Instance.mFade.IsFadeStop()) return;
 		cGameMgr.Instance.PlayUISelect();
 		cGameMgr.Instance.EndMusiumMode();
 	}

@@ -76,8 +76,7 @@ public class MuseumTest
 	{
 		var player = SelectTest.ToMenu();
 		var menu = ToMuseum(player);
-		var wnd = menu.mOptionWnd.mMusiumWnd;
-		wnd.CloseBtn.HoverChkPressEvent();
+		player.Click(player.Frame + ":MenuSceneMgr.mOptionWnd.mMusiumWnd.CloseBtn");
 		Assert.True(player.RunUntil(() => !menu.MusiumMode && Mgr.mFade.IsFadeStop(), 600));
 		Assert.Null(Mgr.mTrainOrg);
 		Assert.True(player.RunUntil(() => Mgr.UIBlockTime <= 0, 200));
