@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using Xunit;
 
@@ -20,6 +21,37 @@ public static class Game
 		prepare?.Invoke(Folder);
 		return new Player(Folder);
 	}
+
+	/// <summary>what the game logged while run ran</summary>
+	public static string Logged(Action run)
+	{
+		var old = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { run(); }
+		finally { Console.SetOut(old); }
+		return log.ToString();
+	}
+
+	/// <summary>a comic script in ComicMgr's layout, no media; each command its code, then its parameters</summary>
+	public static byte[] Script(params float[][] cmds)
+	{
+		var s = new MemoryStream();
+		var w = new BinaryWriter(s);
+		w.Write(System.Text.Encoding.ASCII.GetBytes("DEND_COMICSCRIPT"));
+		w.Write(new byte[6]);
+		w.Write((short)cmds.Length);
+		foreach (var c in cmds)
+		{
+			w.Write((short)c[0]);
+			w.Write((byte)(c.Length - 1));
+			for (int i = 1; i < c.Length; i++) w.Write(c[i]);
+		}
+		return s.ToArray();
+	}
+
+	/// <summary>the same, commands without parameters</summary>
+	public static byte[] Script(params int[] codes) => Script(codes.Select(c => new float[] { c }).ToArray());
 
 	static string RepoRoot()
 	{

@@ -20,15 +20,6 @@ public class InspectorTest
 	// presses the button between frames, as the start's --press does (host/Inspector.cs)
 	static void Press(string target) => Inspector.Press(target);
 
-	static string Logged(Action act)
-	{
-		var was = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { act(); } finally { Console.SetOut(was); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void SaveWritesAPatchFileThatHoldsThisFoldersPathAndNoOther()
 	{
@@ -73,7 +64,7 @@ public class InspectorTest
 	public void OpenOpensTheCdAudioDevice()
 	{
 		Booted();
-		string log = Logged(() => Press("CDAudio.Open"));
+		string log = Game.Logged(() => Press("CDAudio.Open"));
 		Assert.Contains("Error: 0The specified command was carried out.", log);
 	}
 
@@ -143,7 +134,7 @@ public class InspectorTest
 		var found = (System.Collections.Generic.List<string>)typeof(MenuSceneMgr)
 			.GetField("RecordList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(mgr.mMenuSceneMgr);
 		mgr.mMenuSceneMgr.RecName = Path.GetFileName(Assert.Single(found));
-		Assert.Contains("train:" + (int)Define.eOrg.TQ5050 + " min:1 sec:23.5", Logged(() => Press("MenuSceneMgr.read_record")));
+		Assert.Contains("train:" + (int)Define.eOrg.TQ5050 + " min:1 sec:23.5", Game.Logged(() => Press("MenuSceneMgr.read_record")));
 
 		var book = UnityEngine.Object.FindObjectOfType<BookIcon>();
 		Press("BookIcon.Hide");

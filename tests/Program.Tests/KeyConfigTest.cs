@@ -25,7 +25,7 @@ public class KeyConfigTest
 	[Fact]
 	public void KeysTakenInTheWindowReachKeyconfigDatAndDriveTheNextBoot()
 	{
-		string log = OptionTest.Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var player = OptionTest.ToOptions();
 			OptionTest.Click(player, "KeyConfigBtn");

@@ -25,7 +25,7 @@ public class MuseumTest
 	public void TrainModeShowsTheChosenTrainInTheMuseumTheMouseMovesTheCameraAndEscapeGoesBack()
 	{
 		var player = SelectTest.ToMenu();
-		string log = SelectTest.Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var menu = ToMuseum(player, () => SelectTest.Push(player, Mgr.mKeyData[0].RDrift));
 			Assert.True(Mgr.IsMusiumMode());

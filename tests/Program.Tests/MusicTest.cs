@@ -24,7 +24,7 @@ public class MusicTest
 	[Fact]
 	public void ATrackChosenForAStageIsSavedToMusicListDatAndTheNextBootsStagePlaysIt()
 	{
-		string log = OptionTest.Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var player = OptionTest.ToOptions();
 			OptionTest.Click(player, "MusicBtn");
@@ -83,7 +83,7 @@ public class MusicTest
 		OptionTest.Press(player, Mgr.mKeyData[0].SpeedUp, 1);
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null, 900));
 		Assert.False(Mgr.mMenuSceneMgr.IsInit);
-		string log = OptionTest.Logged(() => Game.Boot());
+		string log = Game.Logged(() => Game.Boot());
 		Assert.DoesNotMatch("(?m)^Exception:", log);
 	}
 

@@ -58,17 +58,6 @@ public class OptionTest
 			if (mb.gameObject == c.gameObject) EngineLoop.CallMessage(mb, message, args);
 	}
 
-	// what the game logged meanwhile
-	public static string Logged(Action run)
-	{
-		var old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { run(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
-	}
-
 	// a notice the game gave (SetMsg -> InfoMsgMgr: shown in a free slot, else queued)
 	public static bool Shown(int msg)
 	{
@@ -79,7 +68,7 @@ public class OptionTest
 	[Fact]
 	public void TheWindowsChangesApplyAtOnceSaveWritesOptionDatAndTheNextBootReadsItBack()
 	{
-		string log = Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var player = ToOptions();
 			var save = Mgr.mSaveData;

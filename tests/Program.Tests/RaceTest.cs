@@ -9,18 +9,6 @@ public class RaceTest
 {
 	static cGameMgr Mgr => cGameMgr.Instance;
 
-	// a comic script in ComicMgr's layout: no images, sizes, sounds or music, then the commands (code, no parameters)
-	static byte[] Script(params int[] codes)
-	{
-		var s = new MemoryStream();
-		var w = new BinaryWriter(s);
-		w.Write(System.Text.Encoding.ASCII.GetBytes("DEND_COMICSCRIPT"));
-		w.Write(new byte[6]);
-		w.Write((short)codes.Length);
-		foreach (var c in codes) { w.Write((short)c); w.Write((byte)0); }
-		return s.ToArray();
-	}
-
 	// boot, the menu, then the HX200 story's race (stage_hx200) as the menu starts it
 	public static Player ToRace() => StartRace(ToMenu());
 
@@ -32,8 +20,8 @@ public class RaceTest
 		{
 			prepare?.Invoke(folder);
 			var comic = Path.Combine(folder, "Demo_GameData", "comic");
-			File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
-			File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Script(Define.CMD_CTRL_END));
+			File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Game.Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
+			File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Game.Script(Define.CMD_CTRL_END));
 		});
 		// the opening has laid its stage and trains and loaded its scripts: from there its logo's script goes to the menu
 		Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10 && !Mgr.WaitOP && Mgr.mComicMgr.ComicList.Count > 0, 900));
@@ -54,24 +42,13 @@ public class RaceTest
 		return player;
 	}
 
-	// what the game logged meanwhile
-	static string Logged(Action run)
-	{
-		var old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { run(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
-	}
-
 	static RailLine FrontLine(TrainOrg t) => t.GetTopTrainBody().pTrack(0).FrontWheel.NowRail;
 
 	[Fact]
 	public void ARaceStartedAsTheMenuStartsOneRunsBothTrainsRoundTheRailsTheKeysDriveThePlayerAndTheGoalHasAWinner()
 	{
 		var player = ToMenu();
-		string log = Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			StartRace(player);
 			var keys = Mgr.mKeyData[0];

@@ -83,7 +83,7 @@ public class ScanTest
 	[Fact]
 	public void MoreMusicScansTheFolderChosenInTheDialogUnlocksItsSetAndTheNextBootKeepsItsSoundInfo()
 	{
-		string log = OptionTest.Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var player = OptionTest.ToOptions();
 			string tracks = Folder("tracks", ("01.mp3", 1001), ("02.mp3", 1002), ("cover.jpg", 1001));

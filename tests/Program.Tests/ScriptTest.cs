@@ -9,23 +9,6 @@ public class ScriptTest
 	static cGameMgr Mgr => cGameMgr.Instance;
 	static KeyData Keys => Mgr.mKeyData[0];
 
-	// a comic script in ComicMgr's layout, no media; each command a code and its parameters
-	static byte[] Script(params float[][] cmds)
-	{
-		var s = new MemoryStream();
-		var w = new BinaryWriter(s);
-		w.Write(System.Text.Encoding.ASCII.GetBytes("DEND_COMICSCRIPT"));
-		w.Write(new byte[6]);
-		w.Write((short)cmds.Length);
-		foreach (var c in cmds)
-		{
-			w.Write((short)c[0]);
-			w.Write((byte)(c.Length - 1));
-			for (int i = 1; i < c.Length; i++) w.Write(c[i]);
-		}
-		return s.ToArray();
-	}
-
 	static float[] C(int code, params float[] p)
 	{
 		var c = new float[p.Length + 1];
@@ -37,7 +20,7 @@ public class ScriptTest
 	// the story's race with comic1000 replaced by the given script
 	static ScriptLine Run(out Player player, params float[][] cmds)
 	{
-		var bin = Script(cmds);
+		var bin = Game.Script(cmds);
 		player = StoryTest.ToStory(folder => File.WriteAllBytes(Path.Combine(folder, "Demo_GameData", "comic", "comic1000.bin"), bin));
 		return StoryTest.Line(1000);
 	}

@@ -17,41 +17,18 @@ public class SelectTest
 		player.Run(player.Frame + frames);
 	}
 
-	// a comic script in ComicMgr's layout: no images, sizes, sounds or music, then the commands (code, no parameters)
-	static byte[] Script(params int[] codes)
-	{
-		var s = new MemoryStream();
-		var w = new BinaryWriter(s);
-		w.Write(System.Text.Encoding.ASCII.GetBytes("DEND_COMICSCRIPT"));
-		w.Write(new byte[6]);
-		w.Write((short)codes.Length);
-		foreach (var c in codes) { w.Write((short)c); w.Write((byte)0); }
-		return s.ToArray();
-	}
-
 	// from the start to the menu with keys; the HX200 race gets scripts of its own: 1000 starts it, the goal's 1001
 	// goes back to the menu
 	internal static Player ToMenu()
 	{
 		var player = OpeningTest.ToLogo();
 		var comic = Path.Combine(Game.Folder, "Demo_GameData", "comic");
-		File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
-		File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Script(Define.CMD_CTRL_CHANGE_SCENE, Define.CMD_CTRL_END));
+		File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Game.Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
+		File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Game.Script(Define.CMD_CTRL_CHANGE_SCENE, Define.CMD_CTRL_END));
 		Press(player, Mgr.mKeyData[0].SpeedUp);
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
 		Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
 		return player;
-	}
-
-	// what the game logged meanwhile
-	internal static string Logged(Action run)
-	{
-		var old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { run(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
 	}
 
 	static bool Racing() => Mgr.mTrainOrg != null && Mgr.FlgChk(cGameMgr.eFLG.ON_CONTROL);
@@ -71,7 +48,7 @@ public class SelectTest
 	public void StoryFromTheMenuRunsANeverClearedStorysRaceWithItsTrainsAndTheGoalLeadsBackToTheMenu()
 	{
 		var player = ToMenu();
-		string log = Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			var menu = Mgr.mMenuSceneMgr;
 			Push(player, KeyCode.Return);

@@ -15,7 +15,7 @@ public class StaffRollTest
 	public void APushAfterTheGoalRunsTheStaffRollWhichSpeedUpHurriesToItsEndThenTheMenu()
 	{
 		var player = StoryTest.ToStory();
-		string log = StoryTest.Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			// the start key skips the race's opening comic; the CPU reaches the goal
 			player.Key(player.Frame + ":" + Keys.StartKey);

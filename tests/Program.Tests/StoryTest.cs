@@ -44,17 +44,6 @@ public class StoryTest
 		Assert.True(player.RunUntil(() => line.IsStart && !line.IsEnd && Cmd(line) == Define.CMD_CTRL_WAIT_PUSH, max));
 
 	public static void Push(Player player) => player.Key(player.Frame + ":" + Keys.SpeedUp);
-
-	public static string Logged(Action run)
-	{
-		var old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { run(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
-	}
-
 	// SystemSS.dat: 24 bytes of header, then the uint bit arrays of opened stories, cleared stories, opened and usable trains
 	static uint[][] Saved()
 	{
@@ -75,7 +64,7 @@ public class StoryTest
 	public void TheStoryRacesScriptsTellItWithPanelsTextAndCutInsRunTheRaceThenSaveAndGoBackToTheMenu()
 	{
 		var player = ToMenu();
-		string log = Logged(() =>
+		string log = Game.Logged(() =>
 		{
 			StartStory(player);
 			var start = Line(1000);
