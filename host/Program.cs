@@ -36,6 +36,7 @@ namespace Host
 			foreach (var p in presses) player.Press(p);
 			foreach (var c in clicks) player.Click(c);
 			player.Run(frames);
+			Console.WriteLine((EngineLoop.QuitRequested ? "Application.Quit at frame " : "Stopped at frame ") + player.Frame);
 			return 0;
 		}
 	}
