@@ -1,6 +1,7 @@
 // The prefabs a stage and its trains are built from, as blank placeholders: rail pieces with the joint chain and
-// line markers Rail and JointMdl look up, train sets and their parts (bodies, body models, bogies, track models,
-// pantographs) with the objects and lengths the train code measures, and the helpers a train or a stage makes.
+// line markers Rail and JointMdl look up, train sets and their parts (bodies, each train's body model with its own
+// body class, bogies, track models, pantographs) with the objects and lengths the train code measures, and the
+// helpers a train or a stage makes.
 using System;
 using UnityEngine;
 
@@ -36,7 +37,13 @@ namespace Host
 			}
 			EngineLoop.RegisterResource("mdl/TrainOrgBase", () => TrainSet("TrainOrgBase"));
 			EngineLoop.RegisterResource("ToAsset/mdl/Body", () => Body("Body"));
-			EngineLoop.RegisterResource("ToAsset/mdl/BodyMdl", () => BodyMdl("BodyMdl"));
+			// each train's body model (TrainOrgInfo.BodyMdlList), carrying the train's own body class
+			foreach (var name in TrainNames)
+			{
+				string n = name + "BodyMdl";
+				var org = (Define.eOrg)Enum.Parse(typeof(Define.eOrg), name);
+				EngineLoop.RegisterResource("ToAsset/mdl/" + n, () => BodyMdl(n, org));
+			}
 			EngineLoop.RegisterResource("ToAsset/mdl/Panta", () => PantaSet("Panta"));
 			EngineLoop.RegisterResource("ToAsset/mdl/Track", () => Track("Track"));
 			foreach (var mdl in new[] { "TrackMdl", "LowTrackMdl" })
@@ -119,7 +126,7 @@ namespace Host
 			int cars = info.Org == Define.eOrg.H4050 ? 5 : 2;
 			info.OrgCnt = cars;
 			info.BodyList = new[] { "Body" };
-			info.BodyMdlList = new[] { "BodyMdl" };
+			info.BodyMdlList = new[] { info.Org + "BodyMdl" };
 			info.PantaList = new[] { "Panta" };
 			info.BodyIndexList = new int[cars];
 			info.BodyMdlIndexList = new int[cars];
@@ -170,11 +177,81 @@ namespace Host
 		// the layer the curve checkers' boxes are on (TrackOutCollider casts against its own layer only)
 		const int TrackColLayer = 30;
 
-		// a body model: the car's collision box (TrainCollision, moved by physics), lights and rain as blanks
-		static GameObject BodyMdl(string name)
+		// a body model: the train's body class (TrainBodyData itself where the train has none) with what that class
+		// looks up, the car's collision box (TrainCollision, moved by physics), its head light (a FlashObject the
+		// light camera draws), other lights and rain as blanks
+		static GameObject BodyMdl(string name, Define.eOrg org)
 		{
-			var d = Blank.Make<TrainBodyData>(name, null);
+			TrainBodyData d;
+			// the outer light meshes the class colours by slot (OutLightMat[0..n-1])
+			int outLights = 0;
+			switch (org)
+			{
+				case Define.eOrg.H2000:
+					d = Blank.Make<H2000Body>(name, null);
+					Blank.Wire(d, "FrontBox BackBox BreakeBox");
+					outLights = 3;
+					break;
+				case Define.eOrg.H4050:
+					var h4050 = Blank.Make<H4050Body>(name, null);
+					// the front door turns about its hinge at the car's front
+					h4050.FrontDoorRot = Node("FrontDoorRot", h4050.transform, BogieGap * 0.5f + CouplerGap, 0.8f, 1.5f);
+					d = h4050;
+					outLights = 3;
+					break;
+				case Define.eOrg.H7011:
+					d = Blank.Make<H7011Body>(name, null);
+					Blank.Wire(d, "BodyNo");
+					outLights = 4;
+					break;
+				case Define.eOrg.E233:
+					d = Blank.Make<E233Body>(name, null);
+					Blank.Wire(d, "BodyNo RinkaiObj");
+					outLights = 5;
+					break;
+				case Define.eOrg.H8200:
+					d = Blank.Make<H8200Body>(name, null);
+					Blank.Wire(d, "Wing");
+					outLights = 9;
+					break;
+				case Define.eOrg.TQ5050:
+					d = Blank.Make<TQ5050Body>(name, null);
+					Blank.Wire(d, "SIDE_LED_J SIDE_LED_E Logo YellowLine Side515R KaeruWave TKK Kaeru_No HikarieRap Hikarie_No HikarieRap2 Hikarie_No2 BodyNo2");
+					outLights = 2;
+					break;
+				case Define.eOrg.TQ5000:
+					d = Blank.Make<TQ5000Body>(name, null);
+					outLights = 4;
+					break;
+				case Define.eOrg.TQ9001:
+					var tq9001 = Blank.Make<TQ9001Body>(name, null);
+					Blank.Wire(tq9001, "BodyNo");
+					TwoSlots(tq9001.BodyNo);
+					d = tq9001;
+					outLights = 3;
+					break;
+				case Define.eOrg.TQ300:
+					var tq300 = Blank.Make<TQ300Body>(name, null);
+					Blank.Wire(tq300, "Bridgh_Obj MeshTexList[1].Target");
+					// the head car sets its front coupler to FJOffset: where the car's own is
+					tq300.FJOffset = BogieGap * 0.5f + CouplerGap;
+					d = tq300;
+					outLights = 5;
+					break;
+				case Define.eOrg.TQ8500:
+					var tq8500 = Blank.Make<TQ8500Body>(name, null);
+					Blank.Wire(tq8500, "BodyNo FrontRedLine IzuObj ChichibuObj JakaltaObj");
+					TwoSlots(tq8500.BodyNo);
+					d = tq8500;
+					outLights = 3;
+					break;
+				default:
+					d = Blank.Make<TrainBodyData>(name, null);
+					break;
+			}
 			var root = d.transform;
+			// the model sits on the car's frame as it is (the classes shift it by fBodyOffset)
+			d.fBodyOffset = 0f;
 			d.BodyOffset = Node("BodyOffset", root);
 			d.mBodyMat = Blank.Make<BodyMat>("BodyMat", root);
 			d.mBodyMat.Target = Blank.Obj("Target", d.mBodyMat.transform);
@@ -189,7 +266,37 @@ namespace Host
 			d.mBodyAudio = Blank.Make<AudioSource>("BodyAudio", root);
 			d.FireTree = Node("FireTree", root);
 			Blank.Wire(d, "FireLight D37_Decal D39_Decal D37_Smoke D39_Smoke");
+			d.mFlashObject = new[] { Light("HeadLight", root, BogieGap * 0.5f + CouplerGap) };
+			if (outLights > 0)
+			{
+				Blank.Wire(d, "OutLightMesh[" + outLights + "]");
+				d.MatIndex = new int[outLights];
+			}
+			// the body classes join the car ahead's back gangway, coupler and hoses to this car's
+			if (org != Define.eOrg.X200)
+			{
+				Blank.Wire(d, "BackHolo.* BackRen.* BackL_Hose.* BackR_Hose.*");
+				foreach (var h in new[] { d.BackHolo, d.BackRen, d.BackL_Hose, d.BackR_Hose })
+					h.transform.localPosition = new Vector3(0f, 0f, -BogieGap * 0.5f - CouplerGap);
+			}
 			return d.gameObject;
+		}
+
+		// a number plate textured in two material slots (the end cars' front number and the side one)
+		static void TwoSlots(MeshRenderer r) => r.sharedMaterials = new[] { r.sharedMaterial, Blank.Mat(r.name + "1") };
+
+		// a light: its flare sprite, the frame it turns to the camera and its reflection line
+		static FlashObject Light(string name, Transform parent, float z)
+		{
+			var f = Blank.Make<FlashObject>(name, parent);
+			f.transform.localPosition = new Vector3(0f, 1.5f, z);
+			f.tCamDir = Node("CamDir", f.transform);
+			f.Ref = Blank.Make<LineRenderer>("Ref", f.transform);
+			var image = Blank.Make<SpriteRenderer>("Flash", f.transform);
+			var flash = image.gameObject.AddComponent<FlashObjectData>();
+			flash.Image = image;
+			f.FlashList = new[] { flash };
+			return f;
 		}
 
 		// a pantograph set: one pantograph on the car's front bogie
@@ -279,13 +386,16 @@ namespace Host
 			return m;
 		}
 
-		// a bogie's model: four spark points (TrackMdlData.Create)
+		// a bogie's model: four spark points (TrackMdlData.Create); the wheels' smoke and fire meshes, whose scripts
+		// fetch their materials themselves (no code of the train looks them up)
 		static GameObject TrackMdl(string name)
 		{
 			var m = Blank.Make<TrackMdlData>(name, null);
 			m.FireTree = new Transform[4];
 			for (int i = 0; i < 4; i++) m.FireTree[i] = Node("FireTree" + i, m.transform, i % 2 == 0 ? 1f : -1f, i < 2 ? -0.8f : 0.8f);
 			m.TrackBaseList = new[] { Blank.Obj("TrackBase", m.transform) };
+			Blank.Wire(Blank.Make<WheelSmoke>("WheelSmoke", m.transform), "mMesh[1]");
+			Blank.Wire(Blank.Make<Wheel_Fire>("Wheel_Fire", m.transform), "mMesh[1]");
 			return m.gameObject;
 		}
 

@@ -231,4 +231,77 @@ public class InspectorTest
 		Assert.Empty(mgr.mRailMgr.RailList);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<Rail>());
 	}
+
+	[Fact]
+	public void BodyModelToolsOpenTheDoorSwitchTheLightsFetchTheWheelMaterialsAndSetTheHeadCarAgain()
+	{
+		var player = Booted();
+		var mgr = cGameMgr.Instance;
+		// the opening's ten trains, drawn again as its loop draws them until they hold the H4050 and the TQ300
+		Func<bool> built = () => !mgr.WaitOP && mgr.CreatedOPTrainCnt == 10 && mgr.mTrainOrg.All(o => o.IsCreateComp);
+		Assert.True(player.RunUntil(built, 1200));
+		while (!mgr.SelTrain.Contains(Define.eOrg.H4050) || !mgr.SelTrain.Contains(Define.eOrg.TQ300))
+		{
+			mgr.ReCreateOPTrain();
+			Assert.True(player.RunUntil(built, 1200));
+		}
+		TrainOrg Org(Define.eOrg o) => mgr.mTrainOrg[Array.IndexOf(mgr.SelTrain, o)];
+
+		string log = Game.Logged(() =>
+		{
+			// the H4050 woken as a script wakes a train: its lead car's front door swings open in 1 s, and shut again
+			Org(Define.eOrg.H4050).Sleep(false);
+			var h4050 = (H4050Body)Org(Define.eOrg.H4050).BodyList[0].mTrainBodyData;
+			Press("H4050Body._FrontDoorOpen");
+			player.Run(player.Frame + 70);
+			Assert.Equal(-85f, mgr.NormAngle(h4050.FrontDoorRot.localEulerAngles).y, 3);
+			Press("H4050Body._FrontDoorClose");
+			player.Run(player.Frame + 70);
+			Assert.Equal(0f, mgr.NormAngle(h4050.FrontDoorRot.localEulerAngles).y, 3);
+
+			// a light is put out and lit again: its power heads for 0, then for 1 (it shows as the light camera draws it)
+			var light = UnityEngine.Object.FindObjectOfType<FlashObject>();
+			var power = typeof(FlashObject).GetField("LightPow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			Press("FlashObject.hide_light");
+			Assert.Equal(0f, ((cListInter)power.GetValue(light)).GetLast());
+			player.Run(player.Frame + 30);
+			Press("FlashObject.show_light");
+			Assert.Equal(1f, ((cListInter)power.GetValue(light)).GetLast());
+
+			// the wheel smoke takes its meshes' materials as they are now: the renderer's own copies
+			var smoke = UnityEngine.Object.FindObjectOfType<WheelSmoke>();
+			var mesh = smoke.mMesh[0];
+			mesh.sharedMaterials = new[] { mesh.sharedMaterial, new Material(Shader.Find("Standard")) };
+			Press("WheelSmoke.GetMaterial");
+			Assert.Equal(mesh.materials, smoke.FireUV);
+			Assert.Equal(2, smoke.FireUV.Length);
+
+			// the wheel fire beside it hides itself until started; started, it takes its meshes' materials the same way
+			var fire = smoke.transform.parent.GetComponentsInChildren<Wheel_Fire>(true)[0];
+			Assert.False(fire.gameObject.activeSelf);
+			fire.gameObject.SetActive(true);
+			fire.Init();
+			mesh = fire.mMesh[0];
+			mesh.sharedMaterials = new[] { mesh.sharedMaterial, new Material(Shader.Find("Standard")) };
+			Press("Wheel_Fire.GetMaterial");
+			Assert.Equal(mesh.materials, fire.FireUV);
+			Assert.Equal(2, fire.FireUV.Length);
+
+			// the TQ300's head car (car 1, turned round) woken and put out of place; Init sets it again
+			var tq300 = Org(Define.eOrg.TQ300);
+			var head = tq300.BodyList[1];
+			head.Sleep(false);
+			var data = (TQ300Body)head.mTrainBodyData;
+			data.transform.localRotation = Quaternion.identity;
+			head.FJ.transform.localPosition = Vector3.zero;
+			data.Bridgh_Obj.SetActive(true);
+			tq300.BodyList[0].mTrainBodyData.BackHolo.TargetHolo = null;
+			Press("TQ300Body.Init");
+			Assert.Equal(180f, data.transform.localEulerAngles.y, 3);
+			Assert.Equal(new Vector3(0f, 0f, data.FJOffset), head.FJ.transform.localPosition);
+			Assert.False(data.Bridgh_Obj.activeSelf);
+			Assert.Same(data.BackHolo, tq300.BodyList[0].mTrainBodyData.BackHolo.TargetHolo);
+		});
+		Assert.DoesNotContain("Exception", log);
+	}
 }
