@@ -61,8 +61,9 @@ namespace Host
 		// the scene's cameras: each script beside its camera, the scene manager's camera fields pointing at them
 		static void Cameras(SceneMgr s)
 		{
-			var t = s.transform;
-			s.mMainCamera = Cam<MainCamera>("MainCamera", t, out s.MainCam);
+			s.mMainCamera = Cam<MainCamera>("MainCamera", s.transform, out s.MainCam);
+			// the other cameras draw the same view in their layers: they ride on the main camera, which the game moves
+			var t = s.mMainCamera.transform;
 			s.mSkyObjectCam = Cam<SkyObjectCam>("SkyCamera", t, out s.SkyCam);
 			s.mBlindCamera = Cam<BlindSceneCamera>("BlindCamera", t, out s.BlindCam);
 			s.mLongCamera = Cam<LongSceneCamera>("LongCamera", t, out s.LongCam);

@@ -83,12 +83,12 @@ namespace UnityEngine
 		internal static void RegisterGameObject(GameObject go) => s_GameObjects.Add(go);
 		internal static void RegisterBehaviour(MonoBehaviour mb) => s_Behaviours.Add(mb);
 
-		// objects of the type on scene objects active in hierarchy, in creation order (first: stop after one)
-		internal static IEnumerable<Object> FindSceneObjects(Type type, bool first)
+		// objects of the type on scene objects active in hierarchy (or all of them), in creation order (first: stop after one)
+		internal static IEnumerable<Object> FindSceneObjects(Type type, bool first, bool includeInactive = false)
 		{
 			foreach (var go in s_GameObjects.ToArray())
 			{
-				if (go.m_Destroyed || !go.activeInHierarchy) continue;
+				if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
 				if (type.IsInstanceOfType(go)) { yield return go; if (first) yield break; continue; }
 				foreach (var c in go.m_Components.ToArray())
 					if (!c.m_Destroyed && type.IsInstanceOfType(c)) { yield return c; if (first) yield break; }

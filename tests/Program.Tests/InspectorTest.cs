@@ -287,7 +287,8 @@ public class InspectorTest
 			Assert.Equal(mesh.materials, fire.FireUV);
 			Assert.Equal(2, fire.FireUV.Length);
 
-			// the TQ300's head car (car 1, turned round) woken and put out of place; Init sets it again
+			// the TQ300's head car (car 1, turned round) woken and put out of place; Init, pressed on that car, sets it
+			// again
 			var tq300 = Org(Define.eOrg.TQ300);
 			var head = tq300.BodyList[1];
 			head.Sleep(false);
@@ -296,7 +297,8 @@ public class InspectorTest
 			head.FJ.transform.localPosition = Vector3.zero;
 			data.Bridgh_Obj.SetActive(true);
 			tq300.BodyList[0].mTrainBodyData.BackHolo.TargetHolo = null;
-			Press("TQ300Body.Init");
+			data.gameObject.name = "TQ300Head";
+			Press("TQ300Body.Init@TQ300Head");
 			Assert.Equal(180f, data.transform.localEulerAngles.y, 3);
 			Assert.Equal(new Vector3(0f, 0f, data.FJOffset), head.FJ.transform.localPosition);
 			Assert.False(data.Bridgh_Obj.activeSelf);
