@@ -43,24 +43,35 @@ namespace Host
 		}
 
 		// "FRAME:Component.field[.field...]": a mouse click on the UI object that path names (the scene's component,
-		// then its fields), as NGUI's event camera sends it to an active object: hover and press on FRAME, release
-		// and click on the next frame
+		// then its fields), found when the click comes
 		public void Click(string spec)
 		{
 			int colon = spec.IndexOf(':');
 			int frame = int.Parse(spec.Substring(0, colon));
-			string path = spec.Substring(colon + 1);
-			At(frame, () => { Send(path, "OnHover", true); Send(path, "OnPress", true); });
-			At(frame + 1, () => { Send(path, "OnPress", false); Send(path, "OnClick"); });
+			var names = spec.Substring(colon + 1).Split('.');
+			At(frame, () =>
+			{
+				object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
+				for (int i = 1; i < names.Length && o != null; i++)
+					o = o.GetType().GetField(names[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+				Click(o as Component);
+			});
 		}
 
-		static void Send(string path, string message, params object[] args)
+		// a mouse click on that object on FRAME
+		public void Click(int frame, Component target) => At(frame, () => Click(target));
+
+		// as NGUI's event camera sends it to an active object: hover and press now, release and click on the next frame
+		void Click(Component target)
 		{
-			var names = path.Split('.');
-			object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
-			for (int i = 1; i < names.Length && o != null; i++)
-				o = o.GetType().GetField(names[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-			var go = (o as Component)?.gameObject;
+			Send(target, "OnHover", true);
+			Send(target, "OnPress", true);
+			At(Frame + 1, () => { Send(target, "OnPress", false); Send(target, "OnClick"); });
+		}
+
+		static void Send(Component target, string message, params object[] args)
+		{
+			var go = target != null ? target.gameObject : null;
 			if (go == null || !go.activeInHierarchy) return;
 			foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>())
 				if (mb.gameObject == go) EngineLoop.CallMessage(mb, message, args);

@@ -43,19 +43,11 @@ public class OptionTest
 		player.Run(player.Frame + 20);
 	}
 
-	// a click on a button the windows made themselves (a row of a list), sent as Player.Click sends it
+	// a click on a button the windows made themselves (a row of a list)
 	public static void Click(Player player, Component button)
 	{
-		int f = player.Frame;
-		player.At(f, () => { Send(button, "OnHover", true); Send(button, "OnPress", true); });
-		player.At(f + 1, () => { Send(button, "OnPress", false); Send(button, "OnClick"); });
-		player.Run(f + 20);
-	}
-
-	static void Send(Component c, string message, params object[] args)
-	{
-		foreach (var mb in c.GetComponentsInChildren<MonoBehaviour>())
-			if (mb.gameObject == c.gameObject) EngineLoop.CallMessage(mb, message, args);
+		player.Click(player.Frame, button);
+		player.Run(player.Frame + 20);
 	}
 
 	// a notice the game gave (SetMsg -> InfoMsgMgr: shown in a free slot, else queued)
