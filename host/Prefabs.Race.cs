@@ -37,7 +37,7 @@ namespace Host
 		static GameObject TrainUI()
 		{
 			var ui = Blank.Make<TrainUI>("TrainUI", null);
-			Blank.Wire(ui, "* Res_TrainIconImg[5] Res_NotchFrame[3] MaskonBordImg[3] UpTree BtmTree");
+			Blank.Wire(ui, "* Res_TrainIconImg[5] Res_NotchFrame[4] MaskonBordImg[3] UpTree BtmTree");
 			ui.TimeTree.transform.parent = ui.BtmTree;
 			var bonus = Blank.Make<TimeGetBonus>("TimeGet", ui.transform);
 			Blank.Wire(bonus, "* Stars[3].*");

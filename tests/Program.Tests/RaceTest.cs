@@ -30,12 +30,12 @@ public class RaceTest
 		return player;
 	}
 
-	static Player StartRace(Player player)
+	static Player StartRace(Player player, Define.eStory story = Define.eStory.eHX200)
 	{
 		// as the menu starts a story: the story, its trains and colours (SetSelTrain), the stage data, then the race
-		Mgr.SetStory(MenuModeSelect._MenuMode.StoryMode, Define.eStory.eHX200);
+		Mgr.SetStory(MenuModeSelect._MenuMode.StoryMode, story);
 		Mgr.InitStageData();
-		Mgr.SelTrain = Mgr.SearchStoryTbl(Define.eStory.eHX200).TrainList.ToArray();
+		Mgr.SelTrain = Mgr.SearchStoryTbl(story).TrainList.ToArray();
 		Mgr.SelTrainColor = new int[Mgr.SelTrain.Length];
 		Mgr.ToBtl();
 		Assert.True(player.RunUntil(() => Mgr.FlgChk(cGameMgr.eFLG.ON_CONTROL), 900));
@@ -83,6 +83,21 @@ public class RaceTest
 			Assert.Contains(Mgr.WinTrain, new[] { 0, 1 });
 			player.Run(player.Frame + 60);
 		});
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	// E233 (story eE233's player train) brakes in nine steps: its race UI takes the nine-step notch frame and ten
+	// brake ratios, where every other train has five steps
+	[Fact]
+	public void TheE233sRaceUiTakesTheNineStepBrakeFrameAndRatios()
+	{
+		var player = ToMenu();
+		string log = Game.Logged(() => StartRace(player, Define.eStory.eE233));
+		var ui = Mgr.TrainUI;
+		Assert.Equal(Define.eOrg.E233, Mgr.mTrainOrg[0].mBtlTrain.OrgInfo.Org);
+		Assert.Same(ui.Res_NotchFrame[3], ui.NotchFrameImage.sprite2D);
+		Assert.Equal(10, ui.Breake_PerList.Length);
+		Assert.Equal(1f, ui.Breake_PerList[9]);
 		Assert.DoesNotContain("Exception", log);
 	}
 
