@@ -1,6 +1,8 @@
-// Runs the frame loop for the start and for the tests: boots the scene, feeds scheduled keys, mouse clicks and inspector presses.
+// Runs the frame loop for the start and for the tests: boots the scene, feeds scheduled keys, axes, mouse clicks, inspector presses and field sets.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -33,6 +35,17 @@ namespace Host
 			At(frame + hold, () => EngineLoop.SetKey(key, false));
 		}
 
+		// "FRAME:NAME:VALUE[:HOLD]": the axis NAME takes VALUE on FRAME and goes back to 0 HOLD frames later (default 1)
+		public void Axis(string spec)
+		{
+			var p = spec.Split(':');
+			int frame = int.Parse(p[0]);
+			float value = float.Parse(p[2], CultureInfo.InvariantCulture);
+			int hold = p.Length > 3 ? int.Parse(p[3]) : 1;
+			At(frame, () => EngineLoop.SetAxis(p[1], value));
+			At(frame + hold, () => EngineLoop.SetAxis(p[1], 0f));
+		}
+
 		// "FRAME:Component.Method": presses the inspector [Button] that names Method
 		public void Press(string spec)
 		{
@@ -43,20 +56,58 @@ namespace Host
 		}
 
 		// "FRAME:Component.field[.field...]": a mouse click on the UI object that path names (the scene's component,
-		// then its fields), found when the click comes
+		// then its fields; "field[i]" takes the element i of a list or array), found when the click comes
 		public void Click(string spec)
 		{
 			int colon = spec.IndexOf(':');
 			int frame = int.Parse(spec.Substring(0, colon));
-			var names = spec.Substring(colon + 1).Split('.');
+			string path = spec.Substring(colon + 1);
 			At(frame, () =>
 			{
-				object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
-				for (int i = 1; i < names.Length && o != null; i++)
-					o = o.GetType().GetField(names[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-				Click(o as Component);
+				object o = Owner(path, out string last);
+				Click((o == null || last == path ? o : Get(o, last)) as Component);
 			});
 		}
+
+		// "FRAME:Component.field[.field...]=VALUE": sets the field or property that path names (as Click's, found when
+		// the frame comes), VALUE converted to its type (a number, bool, string or enum name, invariant culture)
+		public void Set(string spec)
+		{
+			int colon = spec.IndexOf(':'), eq = spec.IndexOf('=');
+			int frame = int.Parse(spec.Substring(0, colon));
+			string path = spec.Substring(colon + 1, eq - colon - 1), text = spec.Substring(eq + 1);
+			At(frame, () =>
+			{
+				object o = Owner(path, out string last);
+				var m = Member(o, last);
+				var field = m as FieldInfo;
+				var type = field != null ? field.FieldType : ((PropertyInfo)m).PropertyType;
+				object value = type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+				if (field != null) field.SetValue(o, value); else ((PropertyInfo)m).SetValue(o, value, null);
+			});
+		}
+
+		// the object a path's steps but its last lead to (the scene's component, then its fields), and that last step
+		static object Owner(string path, out string last)
+		{
+			var names = path.Split('.');
+			object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
+			for (int i = 1; i < names.Length - 1 && o != null; i++) o = Get(o, names[i]);
+			last = names[names.Length - 1];
+			return o;
+		}
+
+		// one step's value: a field or property, "name[i]" the element i of that list or array
+		static object Get(object o, string step)
+		{
+			int b = step.IndexOf('[');
+			var m = Member(o, b < 0 ? step : step.Substring(0, b));
+			object v = m is FieldInfo f ? f.GetValue(o) : ((PropertyInfo)m).GetValue(o, null);
+			return b < 0 || v == null ? v : ((IList)v)[int.Parse(step.Substring(b + 1, step.Length - b - 2))];
+		}
+
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		static MemberInfo Member(object o, string name) => (MemberInfo)o.GetType().GetField(name, Any) ?? o.GetType().GetProperty(name, Any);
 
 		// a mouse click on that object on FRAME
 		public void Click(int frame, Component target) => At(frame, () => Click(target));
