@@ -20,8 +20,10 @@ namespace Host
 		const float BogieGap = 14f;
 		const float CouplerGap = 3f;
 
-		// the trains the opening draws from and the stories run (train_org_data has their tables)
-		static readonly string[] TrainNames = { "H2000", "X200", "H4050", "H7011", "E233", "H8200", "TQ5050", "TQ5000", "TQ9001", "TQ300", "TQ8500" };
+		// every train of select_list, as any of them can be opened and chosen (train_org_data has their tables)
+		static readonly string[] TrainNames = { "H2000", "X200", "H4050", "H7011", "E233", "H8200", "TQ5050", "TQ5000", "TQ9001", "TQ300", "TQ8500",
+			"Pano", "Mu2000", "T50000", "T200", "DRC", "H2800", "H9000", "KQ21XX", "JR2000", "Rapit", "K8000", "Arban21000R", "H8008",
+			"KQ2199", "H2300", "JR223", "K800", "H7001", "K80", "Yuri", "AE86", "Deki", "MIZ1000" };
 
 		static partial void RegisterTrains()
 		{
@@ -243,6 +245,11 @@ namespace Host
 					Blank.Wire(tq8500, "BodyNo FrontRedLine IzuObj ChichibuObj JakaltaObj");
 					TwoSlots(tq8500.BodyNo);
 					d = tq8500;
+					outLights = 3;
+					break;
+				case Define.eOrg.MIZ1000:
+					d = Blank.Make<MIZ1000Body>(name, null);
+					Blank.Wire(d, "BodyNo");
 					outLights = 3;
 					break;
 				default:

@@ -178,4 +178,36 @@ public class SelectTest
 		// free run starts with the stage's fast-event script (2900)
 		Assert.True(player.RunUntil(Racing, 900));
 	}
+
+	// a train opened by an unlock (the RS set, as the folder scan opens it) is in the train select the next boot's
+	// menu builds, with its data and models: Pano, on the select's second row, is chosen in Line mode and runs free
+	[Fact]
+	public void AnUnlockedTrainIsInTheNextTrainSelectAndRunsFreeInLineMode()
+	{
+		ToMenu();
+		Mgr.OpenRSChara();
+		string log = Game.Logged(() =>
+		{
+			var player = new Player(Game.Folder);
+			Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10 && !Mgr.WaitOP && Mgr.mComicMgr.ComicList.Count > 0, 900));
+			Mgr.toMenu();
+			Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit && Mgr.mFade.IsFadeStop(), 900));
+			var menu = Mgr.mMenuSceneMgr;
+			Push(player, KeyCode.LeftArrow, 40);
+			Push(player, KeyCode.Return);
+			Push(player, KeyCode.Return);
+			Assert.True(menu.mTrainSelect.IsActiveMode());
+			Push(player, KeyCode.UpArrow);
+			Push(player, KeyCode.RightArrow);
+			Push(player, KeyCode.RightArrow);
+			Assert.Equal((int)Define.eOrg.Pano, menu.mTrainSelect.Cur[0]);
+			Push(player, KeyCode.Return);
+			Assert.True(player.RunUntil(Racing, 900));
+			Assert.Equal(Define.eOrg.Pano, Mgr.mTrainOrg[0].mBtlTrain.OrgInfo.Org);
+			player.Key(player.Frame + ":" + Mgr.mKeyData[0].SpeedUp + ":60");
+			player.Run(player.Frame + 60);
+			Assert.True(Mgr.mTrainOrg[0].GetSpeed() > 0f);
+		});
+		Assert.DoesNotMatch("Exception|Err!!|null!!|Notch Null", log);
+	}
 }
