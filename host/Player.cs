@@ -61,12 +61,8 @@ namespace Host
 		{
 			int colon = spec.IndexOf(':');
 			int frame = int.Parse(spec.Substring(0, colon));
-			string path = spec.Substring(colon + 1);
-			At(frame, () =>
-			{
-				object o = Owner(path, out string last);
-				Click((o == null || last == path ? o : Get(o, last)) as Component);
-			});
+			var names = spec.Substring(colon + 1).Split('.');
+			At(frame, () => Click(Walk(names, names.Length) as Component));
 		}
 
 		// "FRAME:Component.field[.field...]=VALUE": sets the field or property that path names (as Click's, found when
@@ -75,11 +71,12 @@ namespace Host
 		{
 			int colon = spec.IndexOf(':'), eq = spec.IndexOf('=');
 			int frame = int.Parse(spec.Substring(0, colon));
-			string path = spec.Substring(colon + 1, eq - colon - 1), text = spec.Substring(eq + 1);
+			var names = spec.Substring(colon + 1, eq - colon - 1).Split('.');
+			string text = spec.Substring(eq + 1);
 			At(frame, () =>
 			{
-				object o = Owner(path, out string last);
-				var m = Member(o, last);
+				object o = Walk(names, names.Length - 1);
+				var m = Member(o, names[names.Length - 1]);
 				var field = m as FieldInfo;
 				var type = field != null ? field.FieldType : ((PropertyInfo)m).PropertyType;
 				object value = type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -87,13 +84,11 @@ namespace Host
 			});
 		}
 
-		// the object a path's steps but its last lead to (the scene's component, then its fields), and that last step
-		static object Owner(string path, out string last)
+		// the object the first count steps of a path lead to: the scene's component the first names, then its fields
+		static object Walk(string[] names, int count)
 		{
-			var names = path.Split('.');
 			object o = UnityEngine.Object.FindObjectOfType(typeof(cGameMgr).Assembly.GetType(names[0], true));
-			for (int i = 1; i < names.Length - 1 && o != null; i++) o = Get(o, names[i]);
-			last = names[names.Length - 1];
+			for (int i = 1; i < count && o != null; i++) o = Get(o, names[i]);
 			return o;
 		}
 

@@ -16,18 +16,13 @@ public class RaceTest
 	// story's own scripts are not the race's, so the race is given two of its own: 1000 starts the race, 1001 ends.
 	static Player ToMenu(Action<string> prepare = null)
 	{
-		var player = Game.Boot(folder =>
+		return StoryTest.ToMenu(folder =>
 		{
 			prepare?.Invoke(folder);
 			var comic = Path.Combine(folder, "Demo_GameData", "comic");
 			File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Game.Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
 			File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Game.Script(Define.CMD_CTRL_END));
 		});
-		// the opening has laid its stage and trains and loaded its scripts: from there its logo's script goes to the menu
-		Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10 && !Mgr.WaitOP && Mgr.mComicMgr.ComicList.Count > 0, 900));
-		Mgr.toMenu();
-		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
-		return player;
 	}
 
 	static Player StartRace(Player player, Define.eStory story = Define.eStory.eHX200)

@@ -188,10 +188,8 @@ public class SelectTest
 		Mgr.OpenRSChara();
 		string log = Game.Logged(() =>
 		{
-			var player = new Player(Game.Folder);
-			Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10 && !Mgr.WaitOP && Mgr.mComicMgr.ComicList.Count > 0, 900));
-			Mgr.toMenu();
-			Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit && Mgr.mFade.IsFadeStop(), 900));
+			var player = StoryTest.OpeningToMenu(new Player(Game.Folder));
+			Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
 			var menu = Mgr.mMenuSceneMgr;
 			Push(player, KeyCode.LeftArrow, 40);
 			Push(player, KeyCode.Return);

@@ -10,9 +10,11 @@ public class StoryTest
 	static KeyData Keys => Mgr.mKeyData[0];
 
 	// boot (prepare may change the copied data), the opening, then the menu (as the logo's script goes there)
-	public static Player ToMenu(Action<string> prepare = null)
+	public static Player ToMenu(Action<string> prepare = null) => OpeningToMenu(Game.Boot(prepare));
+
+	// a booted game's opening, once it has laid its stage and trains and loaded its scripts, then the menu
+	public static Player OpeningToMenu(Player player)
 	{
-		var player = Game.Boot(prepare);
 		Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10 && !Mgr.WaitOP && Mgr.mComicMgr.ComicList.Count > 0, 900));
 		Mgr.toMenu();
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
