@@ -215,6 +215,15 @@ public class TrainSelect : UIInputTree
         Debug.LogError("NoIconIndex!!");
         return null;
     }
+
+    /// <summary>
+    /// The place in IconList of the icon for a table row, which is also its model's place in each
+    /// TrainList. -1 if no icon has that row.
+    /// </summary>
+    int SearchTrainNo(int index)
+    {
+        return IconList.IndexOf(SearchTrainIcon(index));
+    }
     /// <summary>
     /// dir &gt; 0 returns the first icon on the row whose LineIndex is greater, or wraps to the
     /// row's first icon. dir &lt; 0 at index 0 wraps to the last icon on the row. This relies on
@@ -388,7 +397,8 @@ public class TrainSelect : UIInputTree
     /// </summary>
     void Show(int index)
     {
-        // cur is an icon Index, which is used here to index both the sprite lists and TrainList.
+        // cur is an icon Index (a table row), which indexes the sprite lists. TrainList holds only
+        // the open trains, so the model is found by the icon's place in IconList.
         int cur = Cur[index];
         int old = OldCur[index];
 
@@ -402,6 +412,8 @@ public class TrainSelect : UIInputTree
             {
                 mCharaSelChara[index].SetSprite(P1List[cur], NameList[cur]);
             }
+            cur = SearchTrainNo(cur);
+            old = SearchTrainNo(old);
             if(old >= 0 && old < TrainSelectList[index].TrainList.Count)
             {
                 TrainSelectList[index].TrainList[old].gameObject.SetActive(false);
@@ -504,35 +516,35 @@ public class TrainSelect : UIInputTree
     public void Show1P(int no)
     {
         DisableIcon(0);
-        IconList[no].Select(0);
+        SearchTrainIcon(no).Select(0);
         Show1P();
 
-        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(IconList[no].ScaleTree, IconUserList[0].transform);
+        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(SearchTrainIcon(no).ScaleTree, IconUserList[0].transform);
         IconUserList[0].gameObject.SetActive(true);
     }
     public void Show2P(int no)
     {
         DisableIcon(1);
-        IconList[no].Select(1);
+        SearchTrainIcon(no).Select(1);
         Show2P();
 
-        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(IconList[no].ScaleTree, IconUserList[1].transform);
+        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(SearchTrainIcon(no).ScaleTree, IconUserList[1].transform);
         IconUserList[1].gameObject.SetActive(true);
     }
     public void Show3P(int no)
     {
         DisableIcon(2);
-        IconList[no].Select(2);
+        SearchTrainIcon(no).Select(2);
 
-        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(IconList[no].ScaleTree, IconUserList[2].transform);
+        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(SearchTrainIcon(no).ScaleTree, IconUserList[2].transform);
         IconUserList[2].gameObject.SetActive(true);
     }
     public void Show4P(int no)
     {
         DisableIcon(3);
-        IconList[no].Select(3);
+        SearchTrainIcon(no).Select(3);
 
-        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(IconList[no].ScaleTree, IconUserList[3].transform);
+        SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(SearchTrainIcon(no).ScaleTree, IconUserList[3].transform);
         IconUserList[3].gameObject.SetActive(true);
     }
     private void DisableIcon(int np)
@@ -1140,9 +1152,10 @@ public class TrainSelect : UIInputTree
 
         if (CurNow < TrainSelectList.Count)
         {
-            if (Cur[CurNow] < TrainSelectList[CurNow].TrainList.Count)
+            int no = SearchTrainNo(Cur[CurNow]);
+            if (no < TrainSelectList[CurNow].TrainList.Count)
             {
-                TrainSelectList[CurNow].TrainList[Cur[CurNow]].Body.mParentOrg.SetBodyColor(BodyColor[CurNow]);
+                TrainSelectList[CurNow].TrainList[no].Body.mParentOrg.SetBodyColor(BodyColor[CurNow]);
             }
         }
         else
@@ -1159,7 +1172,7 @@ public class TrainSelect : UIInputTree
         }
 
         // The colour count is always read from the 1P model list, even for other slots.
-        BodyColor b_col = TrainSelectList[0].TrainList[Cur[CurNow]].Body.mParentOrg.mBodyColor;
+        BodyColor b_col = TrainSelectList[0].TrainList[SearchTrainNo(Cur[CurNow])].Body.mParentOrg.mBodyColor;
         if (b_col != null)
         {
             if (BodyColor[CurNow] >= b_col.ColorCnt)
@@ -1184,10 +1197,11 @@ public class TrainSelect : UIInputTree
         }
 
         // Only slots that have a model list can report a colour. Slots 2 and 3 always get 0.
+        int no = SearchTrainNo(Cur[CurNow]);
         if (CurNow < TrainSelectList.Count &&
-            Cur[CurNow] < TrainSelectList[CurNow].TrainList.Count)
+            no < TrainSelectList[CurNow].TrainList.Count)
         {
-            return TrainSelectList[CurNow].TrainList[Cur[CurNow]].Body.mParentOrg.BodyColorIndex;
+            return TrainSelectList[CurNow].TrainList[no].Body.mParentOrg.BodyColorIndex;
         }
         return 0;
     }

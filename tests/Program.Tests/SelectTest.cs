@@ -179,6 +179,18 @@ public class SelectTest
 		Assert.True(player.RunUntil(Racing, 900));
 	}
 
+	// the next boot's menu, then Line mode and its train select
+	static Player NextBootsLineModeSelect()
+	{
+		var player = StoryTest.OpeningToMenu(new Player(Game.Folder));
+		Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
+		Push(player, KeyCode.LeftArrow, 40);
+		Push(player, KeyCode.Return);
+		Push(player, KeyCode.Return);
+		Assert.True(Mgr.mMenuSceneMgr.mTrainSelect.IsActiveMode());
+		return player;
+	}
+
 	// a train opened by an unlock (the RS set, as the folder scan opens it) is in the train select the next boot's
 	// menu builds, with its data and models: Pano, on the select's second row, is chosen in Line mode and runs free
 	[Fact]
@@ -188,13 +200,8 @@ public class SelectTest
 		Mgr.OpenRSChara();
 		string log = Game.Logged(() =>
 		{
-			var player = StoryTest.OpeningToMenu(new Player(Game.Folder));
-			Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
+			var player = NextBootsLineModeSelect();
 			var menu = Mgr.mMenuSceneMgr;
-			Push(player, KeyCode.LeftArrow, 40);
-			Push(player, KeyCode.Return);
-			Push(player, KeyCode.Return);
-			Assert.True(menu.mTrainSelect.IsActiveMode());
 			Push(player, KeyCode.UpArrow);
 			Push(player, KeyCode.RightArrow);
 			Push(player, KeyCode.RightArrow);
@@ -207,5 +214,27 @@ public class SelectTest
 			Assert.True(Mgr.mTrainOrg[0].GetSpeed() > 0f);
 		});
 		Assert.DoesNotMatch("Exception|Err!!|null!!|Notch Null", log);
+	}
+
+	// trains opened past a gap (the RS and LS sets, 22 open): on the third row the cursor reaches K80, row 29, whose
+	// icon takes the marker and whose own model is the one shown
+	[Fact]
+	public void ATrainOpenedPastAGapTakesTheMarkerAndShowsItsOwnModel()
+	{
+		ToMenu();
+		Mgr.OpenRSChara();
+		Mgr.OpenLSChara();
+		string log = Game.Logged(() =>
+		{
+			var player = NextBootsLineModeSelect();
+			var select = Mgr.mMenuSceneMgr.mTrainSelect;
+			foreach (var key in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow })
+				Push(player, key);
+			Assert.Equal((int)Define.eOrg.K80, select.Cur[0]);
+			Assert.Same(select.SearchTrainIcon(select.Cur[0]).ScaleTree, select.IconUserList[0].transform.parent);
+			var shown = Assert.Single(select.TrainSelectList[0].TrainList, train => train.gameObject.activeSelf);
+			Assert.Equal(select.mTrainIconList[(int)Define.eOrg.K80].mdl_name, shown.name);
+		});
+		Assert.DoesNotMatch("Exception", log);
 	}
 }
