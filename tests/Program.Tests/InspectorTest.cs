@@ -122,11 +122,8 @@ public class InspectorTest
 	[Fact]
 	public void MenuToolsFindAndReadARecordAndAnimateTheBooks()
 	{
-		// to the menu as a player goes: the opening's logo, then a push
-		var player = OpeningTest.ToLogo();
+		var player = MenuTest.ToMenu();
 		var mgr = cGameMgr.Instance;
-		player.Key(player.Frame + ":" + mgr.mKeyData[0].SpeedUp);
-		Assert.True(player.RunUntil(() => mgr.mMenuSceneMgr != null && mgr.mMenuSceneMgr.IsInit, 900));
 
 		mgr.SelTrain = new[] { Define.eOrg.TQ5050 };
 		Assert.True(mgr.SaveRecord(1, 23.5f));    // as the race's record window saves it

@@ -18,7 +18,7 @@ public class KeyConfigTest
 	{
 		OptionTest.Click(player, "mKeyConfigUI." + button);
 		Assert.True(Keys.InputTree.activeSelf);
-		OptionTest.Press(player, key);
+		SelectTest.Push(player, key);
 		Assert.False(Keys.InputTree.activeSelf);
 	}
 
@@ -42,7 +42,7 @@ public class KeyConfigTest
 			Assert.Equal("Z", Keys.ABtnLabel.text);
 
 			// Return closes the key config; the option window takes the change and writes it
-			OptionTest.Press(player, KeyCode.Escape);
+			SelectTest.Push(player, KeyCode.Escape);
 			Assert.False(Keys.gameObject.activeSelf);
 			Assert.Null(Mgr.mMenuSceneMgr.mOptionWnd.ChildTree);
 			var r = new BinaryReader(new MemoryStream(File.ReadAllBytes(Path.Combine(Game.Folder, "Keyconfig.dat"))));
@@ -55,7 +55,7 @@ public class KeyConfigTest
 			player = Game.Boot(folder => File.Copy(Path.Combine(saved, "Keyconfig.dat"), Path.Combine(folder, "Keyconfig.dat")));
 			Assert.True(player.RunUntil(() => Mgr.mOpening != null && Mgr.mOpening.mOPCamLight != null && Mgr.mOpening.Mode == 0, 900));
 			Assert.Equal(KeyCode.Q, Mgr.mKeyData[0].StartKey);
-			OptionTest.Press(player, KeyCode.Z, 1);
+			SelectTest.Push(player, KeyCode.Z, 1);
 			Assert.True(player.RunUntil(() => Mgr.mOpening.Mode == 1, 60));
 		});
 		Assert.DoesNotMatch("(?m)^Exception:", log);
@@ -72,7 +72,7 @@ public class KeyConfigTest
 		player.At(f + 1, () => EngineLoop.SetMouseButton(0, false));
 		player.Run(f + 20);
 		Assert.True(Keys.InputTree.activeSelf);
-		OptionTest.Press(player, KeyCode.Escape);
+		SelectTest.Push(player, KeyCode.Escape);
 		Assert.False(Keys.InputTree.activeSelf);
 		Assert.Equal(KeyCode.Joystick1Button0, Mgr.mKeyData[0].SpeedUp);
 		// the key config stays open after the cancel

@@ -8,10 +8,11 @@ public class MenuTest
 
 	static void Press(Player player, KeyCode key) => player.Key(player.Frame + ":" + key);
 
-	// from the start to the menu as a player goes: skip the caution and the intro, push at the logo, wait for the fade
-	static Player ToMenu()
+	// from the start to the menu as a player goes: skip the caution and the intro (or a player already at the
+	// logo), push at the logo, wait for the fade
+	internal static Player ToMenu(Player player = null)
 	{
-		var player = OpeningTest.ToLogo();
+		player = player ?? OpeningTest.ToLogo();
 		Press(player, Mgr.mKeyData[0].SpeedUp);
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
 		// the menu fades in; entering and returning wait for the fade

@@ -59,7 +59,7 @@ public class MusicTest
 			Assert.Equal(10000u, Mgr.SaveMusicList[0]);
 			Assert.Equal(1u, SavedList(Game.Folder)[0]);
 			// Return closes the stage music window back to the option window
-			OptionTest.Press(player, KeyCode.Escape);
+			SelectTest.Push(player, KeyCode.Escape);
 			Assert.False(stages.gameObject.activeSelf);
 			Assert.Null(Wnd.ChildTree);
 			Assert.True(Wnd.IsActiveMode());
@@ -80,7 +80,7 @@ public class MusicTest
 	public void TheMenuTornDownWhileItIsBuiltRemovesItsMusicWindowsQuietly()
 	{
 		var player = OpeningTest.ToLogo();
-		OptionTest.Press(player, Mgr.mKeyData[0].SpeedUp, 1);
+		SelectTest.Push(player, Mgr.mKeyData[0].SpeedUp, 1);
 		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null, 900));
 		Assert.False(Mgr.mMenuSceneMgr.IsInit);
 		string log = Game.Logged(() => Game.Boot());

@@ -14,23 +14,14 @@ public class OptionTest
 	static cGameMgr Mgr => cGameMgr.Instance;
 	static OptionWnd Wnd => Mgr.mMenuSceneMgr.mOptionWnd;
 
-	public static void Press(Player player, KeyCode key, int wait = 20)
-	{
-		player.Key(player.Frame + ":" + key);
-		player.Run(player.Frame + wait);
-	}
-
 	// from the start to the option window with keys: skip the opening to its logo, push into the menu, two slots
 	// right to Options, enter
 	public static Player ToOptions(Player player = null)
 	{
-		player = player ?? OpeningTest.ToLogo();
-		Press(player, Mgr.mKeyData[0].SpeedUp, 1);
-		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
-		Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
-		Press(player, KeyCode.RightArrow, 40);
-		Press(player, KeyCode.RightArrow, 40);
-		Press(player, KeyCode.Return, 1);
+		player = MenuTest.ToMenu(player);
+		SelectTest.Push(player, KeyCode.RightArrow, 40);
+		SelectTest.Push(player, KeyCode.RightArrow, 40);
+		SelectTest.Push(player, KeyCode.Return, 1);
 		Assert.True(player.RunUntil(() => Wnd.IsActiveMode(), 60));
 		player.Run(player.Frame + 20);
 		return player;
@@ -108,7 +99,7 @@ public class OptionTest
 			Assert.Equal(new[] { 40, 50, 30, 20, 3, 1 }, Enumerable.Range(0, 6).Select(_ => r.ReadInt32()));
 
 			// Return closes the window and gives the keys back to the ring
-			Press(player, KeyCode.Escape);
+			SelectTest.Push(player, KeyCode.Escape);
 			Assert.False(Wnd.gameObject.activeSelf);
 			Assert.True(Mgr.mMenuSceneMgr.mMenuMode.IsActiveMode());
 
@@ -136,8 +127,8 @@ public class OptionTest
 	{
 		var player = ToOptions();
 		Click(player, "RainBtn");
-		Press(player, KeyCode.Escape);
-		Press(player, KeyCode.Return, 1);
+		SelectTest.Push(player, KeyCode.Escape);
+		SelectTest.Push(player, KeyCode.Return, 1);
 		Assert.True(player.RunUntil(() => Wnd.IsActiveMode(), 60));
 		player.Run(player.Frame + 20);
 		Assert.False(Wnd.RainBtn.ToggleFlg);

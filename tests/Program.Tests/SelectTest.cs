@@ -8,12 +8,10 @@ public class SelectTest
 {
 	static cGameMgr Mgr => cGameMgr.Instance;
 
-	static void Press(Player player, KeyCode key) => player.Key(player.Frame + ":" + key);
-
 	// a press, then the frames the menu takes to answer it
 	internal static void Push(Player player, KeyCode key, int frames = 20)
 	{
-		Press(player, key);
+		player.Key(player.Frame + ":" + key);
 		player.Run(player.Frame + frames);
 	}
 
@@ -25,10 +23,7 @@ public class SelectTest
 		var comic = Path.Combine(Game.Folder, "Demo_GameData", "comic");
 		File.WriteAllBytes(Path.Combine(comic, "comic1000.bin"), Game.Script(Define.CMD_CTRL_BTL_START, Define.CMD_CTRL_END));
 		File.WriteAllBytes(Path.Combine(comic, "comic1001.bin"), Game.Script(Define.CMD_CTRL_CHANGE_SCENE, Define.CMD_CTRL_END));
-		Press(player, Mgr.mKeyData[0].SpeedUp);
-		Assert.True(player.RunUntil(() => Mgr.mMenuSceneMgr != null && Mgr.mMenuSceneMgr.IsInit, 900));
-		Assert.True(player.RunUntil(() => Mgr.mFade.IsFadeStop(), 120));
-		return player;
+		return MenuTest.ToMenu(player);
 	}
 
 	static bool Racing() => Mgr.mTrainOrg != null && Mgr.FlgChk(cGameMgr.eFLG.ON_CONTROL);
