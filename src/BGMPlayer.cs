@@ -18,6 +18,8 @@ public class BGMPlayer : MonoBehaviour {
 
 	float stop_time;
 
+	float play_vol = 1f;
+
 	void Awake(){
 		// Starts at volume 1 immediately.
 		Vol (1f, 0f);
@@ -75,7 +77,8 @@ public class BGMPlayer : MonoBehaviour {
 		}
 
 		// vol is a percentage; 100 is full volume.
-		mVol.Set (vol / 100f);
+		play_vol = vol / 100f;
+		mVol.Set (play_vol);
 		UpdateVol ();
 
 		Loop_Player.Play ();
@@ -136,7 +139,7 @@ public class BGMPlayer : MonoBehaviour {
 			Loop_Player.UnPause ();
 			Loop_Player.time = stop_time;
 			Loop_Player.Play ();
-			Vol (100f, 1);
+			Vol (play_vol, 1);
 			toStop = false;
 			yield return new WaitForSeconds (0.02f);
 		}
@@ -161,7 +164,7 @@ public class BGMPlayer : MonoBehaviour {
 		// The time saved at pause is restored explicitly before playing again.
 		Loop_Player.time = stop_time;
 		Loop_Player.Play ();
-		Vol (100f, 1);
+		Vol (play_vol, 1);
 		toStop = false;
 		StartCoroutine (ResumeChk ());
 	}
