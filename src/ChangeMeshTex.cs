@@ -85,9 +85,13 @@ public class ChangeMeshTex : ClassBase {
 					edit_mat.SetTexture (shader_emission_name, tex);
 				}
 				if (Target != null) {
-					Target.materials [MatIndex] = edit_mat;
+					Material[] mats = Target.materials;
+					mats [MatIndex] = edit_mat;
+					Target.materials = mats;
 				} else if (Target2 != null) {
-					Target2.materials [MatIndex] = edit_mat;
+					Material[] mats = Target2.materials;
+					mats [MatIndex] = edit_mat;
+					Target2.materials = mats;
 				}
 			}
 		}
