@@ -443,8 +443,8 @@ public class ComicMgr : ClassBase
 				mScriptEngine.mStationCheckerMgr.mStationList.Add(StationCheckerObj);
 				if (mScriptEngine.mStationCheckerMgr.mStationList.Count > 1)
 				{
-					// Here the index is i, not a placed-only count.
-					mScriptEngine.mStationCheckerMgr.mStationList[i - 1].Next = StationCheckerObj;
+					// The index counts only placed stations, so it points to the last one added.
+					mScriptEngine.mStationCheckerMgr.mStationList[mScriptEngine.mStationCheckerMgr.mStationList.Count - 2].Next = StationCheckerObj;
 				}
 			}
 		}
