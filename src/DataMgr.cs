@@ -70,7 +70,8 @@ public class DataMgr : ClassBase {
     InstantiateGameObject.Clear();
     for( int i = 0; i < InstantiateObject.Count; ++i ) {
       if ( InstantiateObject[i] != null ) {
-        DestroyImmediate( InstantiateObject[i] );
+        var comp = InstantiateObject[i] as Component;
+        DestroyImmediate( comp != null ? (Object)comp.gameObject : InstantiateObject[i] );
         InstantiateObject[i] = null;
       }
     }
