@@ -63,9 +63,10 @@ public class Define
   //=========================================================================
   //名前から検索
   public static eOrg SearchOrg(string str) {
-    // This is a linear search over enum names, and the match is case-sensitive. No match returns
-    // SelectMax. ShowMax is never tried, because it is 11 and shares H7001's value, and the loop
+    // This is a lookup over enum names, and the match is case-sensitive. No match returns
+    // SelectMax. ShowMax is never tried, because it is 11 and shares Pano's value, and the loop
     // stops below SelectMax.
+    if ( str != null && str != "ShowMax" && System.Enum.IsDefined(typeof(eOrg), str) ) return (eOrg)System.Enum.Parse(typeof(eOrg), str);
     for( int i = 0; i < (int)eOrg.SelectMax; ++i ) {
       var org = (eOrg)i;
       if ( org.ToString().CompareTo(str) == 0 ) return org;
@@ -149,7 +150,7 @@ public class Define
     Pano,Mu2000,T50000,T200,DRC,H2800,H9000,KQ21XX,JR2000,Rapit,K8000,
 	Arban21000R,H8008,KQ2199,H2300,JR223,K800,H7001,K80,Yuri,AE86,Deki,MIZ1000,SelectMax,
     /// <summary>
-    /// ShowMax shares the value 11 with H7001, so ToString on either may give either name.
+    /// ShowMax shares the value 11 with Pano, so ToString on either may give either name.
     /// </summary>
     ShowMax=11,
     // SaveData ignores orgs from EURO up and loops below NUM; both sit on SelectMax so it does not move.

@@ -505,12 +505,7 @@ public class Opening : ClassBase {
 	Define.eOrg GetOrg( string str ) {
 		// Only the first 34 enum values are compared, by exact name. Any other text maps to
 		// SelectMax.
-		for( int index = 0; index < 34; index++ ) {
-			if( ( (Define.eOrg)index ).ToString().CompareTo( str ) == 0 ){
-				return( (Define.eOrg)index );
-			}
-		}
-		return Define.eOrg.SelectMax;
+		return Define.SearchOrg( str );
 	}
 
 	/// <summary>
