@@ -92,7 +92,7 @@ public class DustCamera : MonoBehaviour {
         // DustCam renders straight into the dust texture, which later becomes the
         // _DirtinessTexture mask in the compose pass.
         DustCam.SetTargetBuffers(m_DustTex.colorBuffer, m_DustTex.depthBuffer);
-        if (LensDistanceTex == null || LensDistanceTex.width != Screen.width / 2 || LensDistanceTex.height != Screen.height / 2)
+        if (LensDistanceTex == null || LensDistanceTex.width != Screen.width || LensDistanceTex.height != Screen.height)
         {
             LensDistanceTex = SingletonMonoBehaviour<cGameMgr>.Instance.CreateRenderTex(Screen.width, Screen.height, 0, RenderTextureFormat.ARGB32);
             LensDistanceTex.Create();
@@ -174,7 +174,6 @@ public class DustCamera : MonoBehaviour {
         // Apply threshold
         RTT_BloomThreshold = RenderTexture.GetTemporary(ScreenX, ScreenY, 0, source.format);
         Graphics.Blit(source, RTT_BloomThreshold, Material_Dirtiness, (int)Pass.Threshold);
-        RenderTexture.ReleaseTemporary(RTT_BloomThreshold);
 
         // The first offset is one texel of the source, e.g. 1/1280 by 1/720.
         Material_Dirtiness.SetVector(Shader_Offset, new Vector4(1.0f / ScreenX, 1.0f / ScreenY, 0, 0));
@@ -188,6 +187,7 @@ public class DustCamera : MonoBehaviour {
 
             RTT_Bloom_1 = RenderTexture.GetTemporary(RTT_Width, RTT_Height, 0, source.format);
             Graphics.Blit(RTT_BloomThreshold, RTT_Bloom_1, Material_Dirtiness, (int)Pass.Kawase);
+            RenderTexture.ReleaseTemporary(RTT_BloomThreshold);
             RTT_BloomThreshold = RTT_Bloom_1;
             // Kawase post filtering
             for (int j = 1; j <= Iterations; j++)
@@ -213,7 +213,7 @@ public class DustCamera : MonoBehaviour {
                 RTT_Bloom_1 = RTT_Bloom_2;
             }
 
-            RenderTexture.ReleaseTemporary(RTT_Bloom_1);
+            RTT_BloomThreshold = RTT_Bloom_1;
             Material_Dirtiness.SetTexture(Shader_Bloom, RTT_Bloom_1);
         }
 
@@ -225,6 +225,7 @@ public class DustCamera : MonoBehaviour {
         // The composite writes back into the main camera's colour texture, replacing the image
         // that OnPreRender copied.
         Graphics.Blit(source, mMainCam.m_colorTex, Material_Dirtiness, (int)Pass.Compose);
+        RenderTexture.ReleaseTemporary(RTT_BloomThreshold);
     }
 
 }
