@@ -340,10 +340,12 @@ public class FVT : MonoBehaviour
 		FaceTex.uvRect = uv_rect;
 		FaceTex.MakePixelPerfect();
 		
-		// Width is FaceSize times (scale minus offset), so a crop whose offset reaches its scale
-		// gives zero size.
-		FaceTex.width = ( int )(FaceSize.x * ( uv_rect.width - uv_rect.x ) );
-		FaceTex.height = ( int )( FaceSize.y * ( uv_rect.height - uv_rect.y ) );
+		// Width is the texture size times the UV scale, so the crop is shown at its pixel size.
+		if( FaceTex.mainTexture != null )
+		{
+			FaceTex.width = ( int )( FaceTex.mainTexture.width * uv_rect.width );
+			FaceTex.height = ( int )( FaceTex.mainTexture.height * uv_rect.height );
+		}
 	}
 	void UpdateAlpha()
 	{
