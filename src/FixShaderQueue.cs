@@ -25,6 +25,14 @@ public class FixShaderQueue : MonoBehaviour {
 		GetComponent<Projector>().material.renderQueue += AddQueue;	
 	}
 	
+	void OnEnable()
+	{
+		if(rend != null)
+		{
+			rend.sharedMaterial.renderQueue += AddQueue;
+		}
+	}
+
 	void OnDisable()
 	{
 		if(rend != null)
