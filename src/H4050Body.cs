@@ -176,7 +176,7 @@ public class H4050Body : TrainBodyData
 	{
 		base.BlindAtk(flg);
 		// The lead car, 0, never has its tail light toggled by BlindAtk.
-		if (base.mBody.m_OrgNo != 0)
+		if (base.mBody.m_OrgNo == 2 || base.mBody.m_OrgNo == 4)
 		{
 			base.SetShowTailLight(!flg);
 		}
