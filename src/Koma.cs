@@ -79,8 +79,9 @@ public class Koma : MonoBehaviour{
             RenderTexture tex = cGameMgr.Instance.MgrInstantiate<RenderTexture>( Tex.mainTexture as RenderTexture );
             Graphics.Blit( Tex.mainTexture, tex );
 
-            // A previous copy is detached before the new one is assigned.
+            // A previous copy is destroyed and detached before the new one is assigned.
             if( IsTexCopy ) {
+                Destroy( Tex.mainTexture );
                 Tex.mainTexture = null;
             }
             Tex.mainTexture = tex;
@@ -93,14 +94,15 @@ public class Koma : MonoBehaviour{
 
     public void ReleaseImg() {
         if ( Tex.mainTexture != null ) {
+            if( IsTexCopy ) { Destroy( Tex.mainTexture ); }
             Tex.mainTexture = null;
-
-            IsTexCopy = false;
         }
+        IsTexCopy = false;
     }
 
 
     public void Release() {
+        if( IsTexCopy ) { Destroy( Tex.mainTexture ); }
         Tex.mainTexture = null;
         GameObject.Destroy( Tex );
         Tex = null;
@@ -127,6 +129,7 @@ public class Koma : MonoBehaviour{
         Scale_y.Set( 1.0f );
         UpdateScale();
 
+        if( IsTexCopy ) { ReleaseImg(); }
         Tex.mainTexture = tex;
         Tex.MakePixelPerfect();
         gameObject.SetActive( true );
@@ -181,7 +184,7 @@ public class Koma : MonoBehaviour{
             UpdateAlpha();
         }
 
-        if( Scale_x.IsStop() == false  || Scale_y.IsStop() ){
+        if( Scale_x.IsStop() == false  || Scale_y.IsStop() == false ){
             Scale_x.UpDate( t );
             Scale_y.UpDate( t );
             UpdateScale();
