@@ -149,7 +149,7 @@ public class LightCamera : ClassBase {
         length = Vector3.Distance( obj.transform.position, LightCam.transform.position );
         // Objects beyond 1500 units get a wait equal to distance/1500, e.g. 3000 units gives 2, so
         // farther flashes are shown less often.
-        if( length > 1500f ) {
+        if( length > 1500f && obj.WaitTime <= 0 ) {
             obj.WaitTime = length / 1500f;
         }
         if( obj.WaitTime > 0 ) {
