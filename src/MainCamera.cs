@@ -95,7 +95,7 @@ public class MainCamera : MonoBehaviour {
         Graphics.SetRenderTarget( m_LastTex );
         GL.Clear( true, true, Color.black );
         Graphics.SetRenderTarget( m_colorTex );
-        GL.Clear( true, false, Color.black );
+        GL.Clear( false, true, Color.black );
 
         // 霧焚く？
         if( cGameMgr.Instance.IsFog ) {
