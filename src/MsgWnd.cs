@@ -90,7 +90,9 @@ public class MsgWnd : ClassBase {
 		// 描画が終わったけどポーズが残っている時
 		if ( MsgPos >= mMsg.Length ) {
 			MsgPos	= mMsg.Length;
-			MsgWait	= 0;
+			if ( EndPut == false ) {
+				MsgWait	= 0;
+			}
 			if ( EndFlg == false ) {
 				EndFlg	= true;
 			}
