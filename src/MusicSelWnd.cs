@@ -134,8 +134,8 @@ public class MusicSelWnd : UIInputTree {
 			return;
 		}
 
-		if ( load_wait_music != null ) {
-			SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.StopBGM( load_wait_music.Index, 0 );
+		if ( old_info != null ) {
+			SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.StopBGM( old_info.Index, 0 );
 		}
 		// Only one preview clip is kept loaded at a time.
 		if ( ChkBGM != null ) {
