@@ -297,13 +297,6 @@ public class OpLogo : MonoBehaviour
 			ShiningLogoScaleZ.UpDate(t);
 			UpdateLogoScale();
 		}
-		// RotY is advanced a second time in the same frame, so it finishes in about half its set
-		// duration.
-		if (!RotY.IsStop())
-		{
-			RotY.UpDate(t);
-			UpdateRot();
-		}
 		if (!BlackPosPer.IsStop())
 		{
 			BlackPosPer.UpDate(t);
