@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class PreserveSkyBoxColor: MonoBehaviour
 {
     public static Color SkyBoxOriginalColor;
+    private static bool tintRecorded;
 
 	/// <summary>
 	/// Play mode records the skybox tint; edit mode writes the recorded tint back.
@@ -14,8 +15,9 @@ public class PreserveSkyBoxColor: MonoBehaviour
         if ( Application.isPlaying )
          {
             SkyBoxOriginalColor = GetComponent < Skybox > ().material.GetColor("_Tint");
+            tintRecorded = true;
          }
-         else
+         else if ( tintRecorded )
          {
             GetComponent < Skybox >().material.SetColor( "_Tint" , SkyBoxOriginalColor );
          }
