@@ -559,9 +559,8 @@ public class Rail : JointMdl
         {
             EndLv -= 360.0f;
         }
-        // This is the angle between the two position vectors as seen from the world origin, not a
-        // difference of pitch values.
-        LvSub = Vector3.Angle(JointList[0].position, LastTrans.position);
+        // The pitch change along the piece, taken as start minus end.
+        LvSub = StartLv - EndLv;
         StartKnt = JointList[0].rotation.eulerAngles.z;
         EndKnt = LastTrans.rotation.eulerAngles.z;
         if (StartKnt < -180.0f)
