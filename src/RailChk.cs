@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -118,7 +119,7 @@ public int m_ChkCnt = 0;
             {
                 continue;
             }
-            if (Chk(i, p, len) >= 0)
+            if (Chk(0, i, p, len))
             {
                 m_pRailChk[i].frame = -1;
             }
@@ -147,14 +148,21 @@ public int m_ChkCnt = 0;
         }
 
         //2
-        prev_rail = p.Prev[0];
+        prev_rail = p.Prev.FirstOrDefault();
         for (int i = 0; i < 2; i++)
         {
+            if (prev_rail == null)
+            {
+                return false;
+            }
             if (m_pRailChk[no].chkrailline.IsRailLine(prev_rail))
             {
                 return len >= m_pRailChk[no].length;
             }
-            prev_rail = prev_rail.Prev[0];
+            if (i < 1)
+            {
+                prev_rail = prev_rail.Prev.FirstOrDefault();
+            }
         }
         return false;
     }
@@ -163,9 +171,9 @@ public int m_ChkCnt = 0;
 
     public virtual void Inq()
     {
-        // Shifts entries toward the end down to slot 2 only, so slot 1 is never overwritten by
-        // slot 0. Set then writes the new entry into slot 0.
-        for (int i = m_ChkCnt - 1; i > 1; i--)
+        // Shifts every entry one slot toward the end, so slot 0 moves into slot 1.
+        // Set then writes the new entry into slot 0.
+        for (int i = m_ChkCnt - 1; i > 0; i--)
         {
             m_pRailChk[i].chkrailline = m_pRailChk[i-1].chkrailline;
             m_pRailChk[i].length = m_pRailChk[i-1].length;
@@ -200,7 +208,7 @@ public class RailChkFloat : RailChk
     public override void Inq()
     {
         base.Inq();
-        for (int i = m_ChkCnt-1; i > 1; i--)
+        for (int i = m_ChkCnt-1; i > 0; i--)
         {
             Value[i] = Value[i-1];
             Value2[i] = Value2[i-1];
@@ -227,7 +235,7 @@ public class RailChkInt : RailChk
     public override void Inq()
     {
         base.Inq();
-        for (int i = m_ChkCnt - 1; i > 1; i--)
+        for (int i = m_ChkCnt - 1; i > 0; i--)
         {
             Value[i] = Value[i-1];
         }
