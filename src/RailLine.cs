@@ -202,6 +202,7 @@ public class RailLine : MonoBehaviour
             if (list[i] == null)
             {
                 list.RemoveAt(i);
+                i--;
             }
         }
         for (int i = 0; i < list.Count; i++)
