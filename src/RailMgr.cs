@@ -72,7 +72,7 @@ public class RailMgr : ClassBase
 			//距離を測る
 			if (!RailList [rail_index].MathLength ())
 				Debug.LogError ("Rail:" + rail_index + "Length Err!!");
-			if(backTime - Time.realtimeSinceStartup >= 0.016f)
+			if(Time.realtimeSinceStartup - backTime >= 0.016f)
 			{
 				yield return null;
 				backTime = Time.realtimeSinceStartup;
@@ -114,7 +114,7 @@ public class RailMgr : ClassBase
 			if (RailList [i].mRailFlg.ChkFlg(31))
 				continue;
 			UpdateRail (i);
-			if(backTime - Time.realtimeSinceStartup >= (1.0f / 10.0f))
+			if(Time.realtimeSinceStartup - backTime >= (1.0f / 10.0f))
 			{
 				if (LoadProgress != null)
 					LoadProgress ("UpdateAll", i, RailList.Count);
@@ -133,7 +133,7 @@ public class RailMgr : ClassBase
 			if (RailList [i] == null)
 				continue;
 			RailList [cGameMgr.Instance.mStageTblMgr.RailPriList [i].rail_index].NextSort (cGameMgr.Instance.mStageTblMgr.RailPriList [i].pri_rail_index);
-			if(backTime - Time.realtimeSinceStartup >= (1.0f / 10.0f))
+			if(Time.realtimeSinceStartup - backTime >= (1.0f / 10.0f))
 			{
 				if (LoadProgress != null)
 					LoadProgress ("UpdateAll", i, RailList.Count);
@@ -153,7 +153,7 @@ public class RailMgr : ClassBase
 				if (RailList [i] == null)
 					continue;
 				RailList [cGameMgr.Instance.mStageTblMgr.NoDriftList [i].rail_index].AddNoDriftRail (cGameMgr.Instance.mStageTblMgr.NoDriftList [i].pri_rail_index);
-				if(backTime - Time.realtimeSinceStartup >= (1.0f / 10.0f))
+				if(Time.realtimeSinceStartup - backTime >= (1.0f / 10.0f))
 				{
 					if (LoadProgress != null)
 						LoadProgress ("UpdateAll", i, RailList.Count);
@@ -228,7 +228,7 @@ public class RailMgr : ClassBase
 		for (int rail_index = 0; rail_index < RailList.Count; rail_index++)					
 		{
 			Init (rail_index, null);
-			if (backTime - Time.realtimeSinceStartup >= 0.1f)
+			if (Time.realtimeSinceStartup - backTime >= 0.1f)
 			{
 				if (LoadProgress != null)
 					LoadProgress ("Rail Init", rail_index, RailList.Count);
@@ -422,7 +422,7 @@ public class RailMgr : ClassBase
 			if (RailList [i].PrevRailIndex == prevrail_no) {
 				InitPos (i);
 			}
-			if(backTime - Time.realtimeSinceStartup >= 0.016f)
+			if(Time.realtimeSinceStartup - backTime >= 0.016f)
 			{
 					yield return null;												//Updateで、毎フレームこれをチェックすると内部処理が追いつかなくなり、
 				backTime = Time.realtimeSinceStartup;
@@ -534,7 +534,7 @@ public class RailMgr : ClassBase
 			if ((cGameMgr.Instance.mStageTblMgr.RailList [rail_index].flg & disable_flg) > 0) {
 				r.BlockNo = -1;
 				r.gameObject.SetActive (false);
-			} else if(backTime - Time.realtimeSinceStartup >= 0.1f)
+			} else if(Time.realtimeSinceStartup - backTime >= 0.1f)
 			{
 				cGameMgr.Instance.mLoadingBar.Set ((float)rail_index / (float)cGameMgr.Instance.mStageTblMgr.RailList.Length, 0.1f);
 				yield return null;													//Updateで、毎フレームこれをチェックすると内部処理が追いつかなくなり、
