@@ -30,7 +30,7 @@ public class RectDissolve : MonoBehaviour {
 
         // The bounds are read once. Later moves of the box reach the shader only through the
         // matrix in Update.
-        bounds = box.bounds;
+        bounds = new Bounds(box.center, box.size);
         for(int i=0;i<mMeshList.Length;i++)
         {
             mat_list = mMeshList[i].materials;

@@ -93,6 +93,9 @@ namespace UnityEngine
 		internal Vector3 m_Center = Vector3.zero;
 		internal Vector3 m_Size = Vector3.one;
 
+		public Vector3 center => m_Center;
+		public Vector3 size => m_Size;
+
 		internal override void LocalBox(out Vector3 center, out Vector3 size)
 		{
 			center = m_Center;
