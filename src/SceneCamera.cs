@@ -122,7 +122,9 @@ public class SceneCamera : MonoBehaviour
         {
             NoMaskTx.gameObject.SetActive( true );
             NoMaskTx.texture = RenderTx;
+            UseMaskTx.texture = null;
             MaskImg.gameObject.SetActive( false );
+            SetImageColor();
         }
     }
 
