@@ -353,9 +353,9 @@ public class SceneMgr : ClassBase
         {
             if (TQ5000FlagmentPrefab != null)
             {
-                // DestroyImmediate is given the component, so it removes the TQ5000Flagment
-                // component rather than its GameObject.
-                DestroyImmediate(TQ5000FlagmentPrefab);
+                // DestroyImmediate is given the GameObject, so it removes the spawned object
+                // together with its TQ5000Flagment component.
+                DestroyImmediate(TQ5000FlagmentPrefab.gameObject);
                 TQ5000FlagmentPrefab = null;
             }
         }
