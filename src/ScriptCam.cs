@@ -163,6 +163,7 @@ public class ScriptCam : ClassBase {
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(this.ScriptCamList[cam_index].org.GetCamTargetBody().BodyTopPos
 				                                                   ,this.CamTargetOffset[cam_index]);
 
+			this.CamTargetOffset[cam_index].localPosition = this.ScriptCamList[cam_index].target_offset.Get();
 			this.UpdateCamMathPos(cam_index);
 
 		}
@@ -176,6 +177,7 @@ public class ScriptCam : ClassBase {
 
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(this.ScriptCamList[cam_index].org.GetCamTargetBody().BodyTopPos
 				                                                   ,this.CamTargetOffset[cam_index]);
+			this.CamTargetOffset[cam_index].localPosition = this.ScriptCamList[cam_index].target_offset.Get();
 		}
 	}
 	public void SetKoteiCam() {
