@@ -45,8 +45,8 @@ public class ScriptEngine : ClassBase
     public List<ScriptTrain> mScriptTrainList = new List<ScriptTrain>();
 
     /// <summary>
-    /// CompWaitLine is the line blocked on BTL_TRAIN until LoadTrainComp runs. Any Inq call clears
-    /// it back to null.
+    /// CompWaitLine is the line blocked on BTL_TRAIN until LoadTrainComp runs. The Inq call that
+    /// advances that line clears it back to null.
     /// </summary>
     public ScriptLine CompWaitLine;
     /// <summary>
@@ -558,7 +558,10 @@ public class ScriptEngine : ClassBase
     void Inq(ScriptLine sc_line)
     {
         InqWait = false;
-        CompWaitLine = null;
+        if (CompWaitLine == sc_line)
+        {
+            CompWaitLine = null;
+        }
 
         sc_line.WaitTime = 0f;
         sc_line.WaitSkipFlg = false;
@@ -3477,7 +3480,7 @@ public class ScriptEngine : ClassBase
         }
         for (int i = 0; i < ParentMgr.ComicList.Count; i++)
         {
-            if (ParentMgr.ComicList[i].sc.ScriptNo == script_no)
+            if (ParentMgr.ComicList[i].sc != null && ParentMgr.ComicList[i].sc.ScriptNo == script_no)
             {
                 SearchedSC = ParentMgr.ComicList[i];
                 return ParentMgr.ComicList[i];
@@ -3509,13 +3512,12 @@ public class ScriptEngine : ClassBase
         SetFlg(SCF_CAM_OUT | SCF_CAM_SCRIPT, false);
     }
     /// <summary>
-    /// Searches forward from the current command, including the current one, for a point check with
-    /// the same id, and moves there. Because a failed CHK_POINT_M matches itself, a line that fails
-    /// on M stays on that M.
+    /// Searches forward from the command after the current one for a point check with the same id,
+    /// and moves there.
     /// </summary>
     bool NextChkPoint(ScriptCmdData sc, ScriptLine sc_line)
     {
-        for (int i = sc_line.PutScliptNo; i < sc_line.sc.ScriptCmdList.Length; i++)
+        for (int i = sc_line.PutScliptNo + 1; i < sc_line.sc.ScriptCmdList.Length; i++)
         {
             if ((sc_line.sc.ScriptCmdList[i].cmd == Define.CMD_CTRL_CHK_POINT_P && sc_line.sc.ScriptCmdList[i].cmd_param[0] == (int)sc.cmd_param[0]) ||
                 (sc_line.sc.ScriptCmdList[i].cmd == Define.CMD_CTRL_CHK_POINT_M && sc_line.sc.ScriptCmdList[i].cmd_param[0] == (int)sc.cmd_param[0]) ||
