@@ -456,7 +456,7 @@ public class StageTblMgr : ClassBase {
 		}
 		
 		// When the SetTexInfo header is absent, sLine_SetTexInfo is null here.
-		TexInfoCnt = int.Parse( sLine_SetTexInfo[1] );
+		TexInfoCnt = (sLine_SetTexInfo != null) ? int.Parse( sLine_SetTexInfo[1] ) : 0;
 		if(TexInfoCnt > 0){
 			TexInfoDataList	= new TexInfoData[TexInfoCnt];
 			int iError = 0;
