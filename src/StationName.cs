@@ -61,6 +61,8 @@ public class StationName : ClassBase
 				HuriganaLabel.transform.localPosition = hurigana_pos;
 				HuriganaLabel.text = "[i]" + p.Hurigana;
 				HuriganaLabel.MakePixelPerfect();
+			}else{
+				HuriganaLabel.text = "";
 			}
 
 			// Waits one frame after the text changes before the label width is used for the slide
