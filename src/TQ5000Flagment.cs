@@ -29,10 +29,10 @@ public class TQ5000Flagment : MonoBehaviour {
             for (int i = 0; i < ParticleList.Length; ++i) {
                 if (ParticleList[i] != null) {
                     ParticleList[i].Play();
+                    // Enabled only when the particle slot is set, since the default module in an
+                    // empty entry has no system behind it.
+                    em[i].enabled = true;
                 }
-                // Enabled even when the particle slot is null, where the default module in that
-                // entry has no system behind it.
-                em[i].enabled = true;
             }
         }
     }
@@ -41,7 +41,9 @@ public class TQ5000Flagment : MonoBehaviour {
     {
         if (ParticleList != null) {
             for (int i = 0; i < ParticleList.Length; ++i) {
-                em[i].enabled = false;
+                if (ParticleList[i] != null) {
+                    em[i].enabled = false;
+                }
             }
         }
     }
