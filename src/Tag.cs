@@ -62,7 +62,7 @@ public class Tag
 		t.Init();
 		int n = all.Length;
 		// s is not advanced by the plain-character loop, so a tag's return value is built either
-		// from s (a length added) or from the closing '>' position.
+		// from p (a length added) or from the closing '>' position.
 		int s = copy_pos;
 
 		for (int p = s; p < n; p++) {
@@ -74,7 +74,7 @@ public class Tag
 				if ((p + 4) <= n) {
 					sub = all.Substring(p, 4);
 					if (sub == "<BR>") {
-						s += 4;
+						s = p + 4;
 						dst += '\n';
 						t.Put = 3;
 						return s;
@@ -129,7 +129,7 @@ public class Tag
 							string n1 = all.Substring(p + 5, 3);
 							t.Put = 1;
 							t.Param = int.Parse(n1);
-							s += q - p;
+							s = q + 1;
 							return s;
 						}
 						else {
@@ -140,7 +140,7 @@ public class Tag
 					
 					if (sub == "</FC>") {
 						t.Put = 7;
-						s += 5;
+						s = p + 5;
 						dst += "[-]";
 						return s;
 					}
@@ -149,7 +149,7 @@ public class Tag
 				if ((p + 6) <= n) {
 					sub = all.Substring(p, 6);
 					if (sub == "<PAGE>") {
-						s += 6;
+						s = p + 6;
 						t.Put = 2;
 						return s;
 					}
