@@ -75,6 +75,10 @@ public class TrackFire : MonoBehaviour {
         mscarv.constantMax = fire_spped_max * per * xy_per;
         mlcarv.constantMin = fire_life_min * per * xy_per;
         mlcarv.constantMax = fire_life_max * per * xy_per;
+        ParticleSystem.MainModule main = FireParticle.main;
+        main.startSize = mmcarv;
+        main.startSpeed = mscarv;
+        main.startLifetime = mlcarv;
 
         WheelFire.UpDate(t);
         // Each time a scale tween ends, a new random target from 0.8 to 1.5 times per is picked,
