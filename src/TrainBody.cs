@@ -1589,7 +1589,7 @@ public class TrainBody : MonoBehaviour {
 		}
 
 		//-0.3〜0.3の範囲で安定してフレーム蓄積
-		if (m_RailOutParam <= 0.3f || m_RailOutParam >= -0.3f)
+		if (m_RailOutParam <= 0.3f && m_RailOutParam >= -0.3f)
 		{
 			m_OutFrame += update_speed;
 			if (m_OutFrame > 0.5f)
