@@ -979,9 +979,12 @@ public class TrainOrg : ClassBase
         pos[1] = BodyList[0].BodyUpCam;
         pos[2] = BodyList[0].NormCamPos;
         pos[3] = BodyList[0].DriverCamPos;
-        // mTrainCamPos is created only when is_train_cam is set; without it this line fails.
-        pos[4] = mTrainCamPos.FreeCamPos;
-        mTrainCamPos.CamPos = pos;
+        // mTrainCamPos is created only when is_train_cam is set; without it the positions are not assigned.
+        if (mTrainCamPos != null)
+        {
+            pos[4] = mTrainCamPos.FreeCamPos;
+            mTrainCamPos.CamPos = pos;
+        }
 
         // E233 uses twice the brake notch count of other formations.
         if (mBtlTrain.OrgInfo.Org == Define.eOrg.E233) {
@@ -1338,7 +1341,8 @@ public class TrainOrg : ClassBase
             }
             else if ( m_DriftAddFrame > 0.0f )
             {
-                m_DriftAddFrame -= update_speed * (BodyList[0].GetSpeedNoTimeScale_Frame() - 1f);
+                float drift_sub = BodyList[0].GetSpeedNoTimeScale_Frame() - 1f;
+                m_DriftAddFrame -= update_speed * (drift_sub > 0f ? drift_sub : 1f);
             }
 
             m_DriftAddPer.UpDate(update_speed);
