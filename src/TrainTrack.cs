@@ -162,6 +162,10 @@ public class TrainTrack : MonoBehaviour {
 		CopyParentTrack			= null;
 
 		cGameMgr.Instance.InitTransform( OldParent, BodyPos );
+
+		if( BackTrack != null ){
+			BackTrack.ParentTrack	= this;
+		}
 	}
 
 	//複製用のTrackかどうか？
