@@ -103,6 +103,11 @@ public class TrainWheel : MonoBehaviour
 
         RailPos r = GetRailPos( -WheelLength * Dir);
 
+        if (r == null)
+        {
+            return;
+        }
+
         PrevWheel.SetRailPos(r.r, r.p);
     }
 
@@ -264,6 +269,13 @@ public class TrainWheel : MonoBehaviour
 
         if (IsBack)
         {
+            if (NextRail == null)
+            {
+                WheelPos.localPosition = Vector3.zero;
+                WheeleStop = true;
+                return;
+            }
+
             if( Dir > 0 ) len = NextRail.Length;
             else          len = NextRail.Length;
 
@@ -314,7 +326,7 @@ public class TrainWheel : MonoBehaviour
             {
                 // With Dir < 0, a rail without Prev links is a dead end, so the wheel stops before
                 // it reads a length it could not continue from.
-                if( NextRail.Prev == null || NextRail.Prev.Count <= 0 )
+                if( NextRail == null || NextRail.Prev == null || NextRail.Prev.Count <= 0 )
                 {
                     WheeleStop = true;
                     return;
@@ -490,7 +502,7 @@ public class TrainWheel : MonoBehaviour
             // Clearing NextRail past the end forces ChkRailPos and ChkNextRail to relink on the
             // next UpdatePos.
             if ((!IsBack && WheelPos.localPosition.z >= NowRail.Length) ||
-                (IsBack  && WheelPos.localPosition.z >= NextRail.Length))
+                (IsBack  && NextRail != null && WheelPos.localPosition.z >= NextRail.Length))
             {
                 NextRail = null;
             }
@@ -600,6 +612,7 @@ public class TrainWheel : MonoBehaviour
         if (r.p < 0)
         {
             NowRail = r.r;
+            WheelPos.localPosition = Vector3.zero;
             r = GetRailPos(r.p);
         }
 
@@ -673,7 +686,7 @@ public class TrainWheel : MonoBehaviour
         {
             add -= r.Length;
 
-            if (r.Next[0] != null)
+            if (r.Next.Count > 0 && r.Next[0] != null)
             {
                 return GetNext(r.Next[0], add);
             }
@@ -682,7 +695,7 @@ public class TrainWheel : MonoBehaviour
                 ret.r = r;
                 ret.p = r.Length;
 
-                if (Dir < 0)
+                if (Dir < 0 && r.Next.Count > 0)
                 {
                     sub = ret.r.Length - ret.p;
                     ret.r = ret.r.Next[0];
