@@ -103,4 +103,19 @@ public class MusicTest
 		Assert.Equal(Enumerable.Repeat(10000u, 14), Mgr.SaveMusicList);
 		Assert.Equal(Enumerable.Repeat(10000u, 14), SavedList(Game.Folder));
 	}
+
+	// a second preview stops the one before it, whose clip the picker lets go
+	[Fact]
+	public void PreviewingAnotherTrackStopsThePreviewBeforeIt()
+	{
+		var player = OptionTest.ToOptions();
+		OptionTest.Click(player, "MusicBtn");
+		OptionTest.Click(player, Wnd.mCustomMusicWnd.mMusicSelEntityList[0].mBtn);
+		var picker = Wnd.mMusicSelWnd;
+		OptionTest.Click(player, picker.mMusicInfoList[0].PlayBtn);
+		Assert.True(player.RunUntil(() => Mgr.SoundMgr.BGM_Player.Any(p => p.BGMNo == 0 && p.IsPlay()), 60));
+		OptionTest.Click(player, picker.mMusicInfoList[2].PlayBtn);
+		Assert.True(player.RunUntil(() => Mgr.SoundMgr.BGM_Player.Any(p => p.BGMNo == 2 && p.IsPlay()), 60));
+		Assert.False(Mgr.SoundMgr.BGM_Player.Any(p => p.BGMNo == 0 && p.IsPlay()));
+	}
 }

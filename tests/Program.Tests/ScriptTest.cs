@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -94,5 +95,35 @@ public class ScriptTest
 		player.Key(player.Frame + ":" + Keys.StartKey);
 		player.Run(player.Frame + 5);
 		Assert.Equal(4, line.PutScliptNo);
+	}
+
+	// a failed point check jumps on to the next check with its id, here the end, and does not stay on itself
+	[Fact]
+	public void AFailedPointCheckJumpsToTheNextCheckOfItsId()
+	{
+		var line = Run(out var player,
+			C(Define.CMD_CTRL_CHK_POINT_M, 0, 5),
+			C(Define.CMD_CTRL_CHK_POINT_PM, 0),
+			C(Define.CMD_CTRL_WAIT_PUSH),
+			C(Define.CMD_CTRL_END));
+		player.Run(player.Frame + 5);
+		Assert.Equal(2, line.PutScliptNo);
+	}
+
+	// the stage music paused and resumed by script comes back at the volume it played at, under the BGM volume
+	[Fact]
+	public void StageMusicResumedAfterAPauseComesBackAtItsVolume()
+	{
+		Run(out var player,
+			C(Define.CMD_CTRL_START_BGM, 0),
+			C(Define.CMD_CTRL_PAUSE_BGM_VOL, -1, 1),
+			C(Define.CMD_CTRL_PAUSE_BGM_VOL, -1, 0),
+			C(Define.CMD_CTRL_WAIT_PUSH),
+			C(Define.CMD_CTRL_END));
+		player.Run(player.Frame + 90);
+		var music = Mgr.SoundMgr.BGM_Player.First(p => p.BGMNo == -1000);
+		Assert.True(music.IsPlay());
+		Assert.True(Mgr.MasterBGMVol.Get() < 1f);
+		Assert.Equal(Mgr.MasterBGMVol.Get(), music.Loop_Player.volume, 3);
 	}
 }

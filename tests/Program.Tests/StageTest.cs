@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -48,5 +50,17 @@ public class StageTest
 		Near(rails[0].transform.position, last.LastTrans.position, 0.05f);
 		for (int line = 0; line < Prefabs.RailLines; line++)
 			Assert.Same(rails[0].GetRailLine(line, 0), last.GetRailLine(line, Prefabs.RailJoints - 2).Next[0]);
+	}
+
+	// SetTexInfo is one of the stage table's optional headers: a table without it loads as one with none
+	[Fact]
+	public void AStageTableWithoutItsOptionalSetTexInfoHeaderStillLoads()
+	{
+		var player = Game.Boot(folder =>
+		{
+			string path = Path.Combine(folder, "Demo_GameData", "op_rail", "stagedata.txt");
+			File.WriteAllLines(path, File.ReadAllLines(path).Where(l => !l.StartsWith("SetTexInfo")).ToArray());
+		});
+		Assert.True(player.RunUntil(() => Mgr.CreatedOPTrainCnt == 10, 900));
 	}
 }

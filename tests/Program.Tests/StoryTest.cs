@@ -127,4 +127,19 @@ public class StoryTest
 		Assert.False(Bit(saved[1], (int)Define.eStory.eE233));
 		Assert.True(Bit(saved[3], (int)Define.eOrg.X200));
 	}
+
+	// a cut-in's text stops at a wait tag for its seconds, then goes on with the text after the tag
+	[Fact]
+	public void ACutInsTextPausesAtAWaitTagThenGoesOnWithTheTextAfterIt()
+	{
+		var player = ToStory(folder =>
+		{
+			string path = Path.Combine(folder, "Demo_GameData", "fvt", "fvt_data.txt");
+			File.WriteAllText(path, File.ReadAllText(path).Replace("Last run of the night. The X200 waits on the next line.", "Last run.<WAIT001>Go!"));
+		});
+		Assert.True(player.RunUntil(() => Mgr.mMsgWnd.MsgText.text == "Last run.", 300));
+		player.Run(player.Frame + 30);
+		Assert.Equal("Last run.", Mgr.mMsgWnd.MsgText.text);
+		Assert.True(player.RunUntil(() => Mgr.mMsgWnd.MsgText.text == "Last run.Go!", 120));
+	}
 }
