@@ -1,4 +1,4 @@
-// The menu's book ring (story/line select) and train select (issue 8), and the museum's camera (issue 10), as blank
+// The menu's book ring (story/line select) and train select, and the museum's camera, as blank
 // placeholders carrying what BookSelect, BookIcon, TrainSelect, their icons and MusiumCamera look up.
 using UnityEngine;
 
@@ -6,7 +6,7 @@ namespace Host
 {
 	public static partial class Prefabs
 	{
-		// ---- the book ring (story/line select, issue 8) ----
+		// ---- the book ring (story/line select) ----
 		static BookSelect BookSelectTree(MenuSceneMgr menu)
 		{
 			var books = Blank.Make<BookSelect>("BookSelect", menu.transform);
@@ -24,7 +24,7 @@ namespace Host
 			return book.gameObject;
 		}
 
-		// ---- the train select (issue 8) ----
+		// ---- the train select ----
 		static TrainSelect TrainSelectTree(MenuSceneMgr menu)
 		{
 			var trains = Blank.Make<TrainSelect>("TrainSelect", menu.transform);
@@ -40,7 +40,7 @@ namespace Host
 			return trains;
 		}
 
-		// ---- the museum's camera (issue 10): MovePos slides along the parked train and up or down; on it the rig's
+		// ---- the museum's camera: MovePos slides along the parked train and up or down; on it the rig's
 		// tree (Prefab/TrainCamPos goes there) and the point the camera looks at
 		static void MusiumTree(MenuSceneMgr menu)
 		{
