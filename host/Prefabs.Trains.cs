@@ -34,8 +34,7 @@ namespace Host
 			// trains and their parts (loaded by cAssetLoader.LoadAsync as ToAsset/mdl/<name>)
 			foreach (var name in TrainNames)
 			{
-				string n = name;
-				EngineLoop.RegisterResource("ToAsset/mdl/" + n, () => TrainSet(n));
+				EngineLoop.RegisterResource("ToAsset/mdl/" + name, () => TrainSet(name));
 			}
 			EngineLoop.RegisterResource("mdl/TrainOrgBase", () => TrainSet("TrainOrgBase"));
 			EngineLoop.RegisterResource("ToAsset/mdl/Body", () => Body("Body"));
@@ -50,8 +49,7 @@ namespace Host
 			EngineLoop.RegisterResource("ToAsset/mdl/Track", () => Track("Track"));
 			foreach (var mdl in new[] { "TrackMdl", "LowTrackMdl" })
 			{
-				string n = mdl;
-				EngineLoop.RegisterResource("ToAsset/mdl/" + n, () => TrackMdl(n));
+				EngineLoop.RegisterResource("ToAsset/mdl/" + mdl, () => TrackMdl(mdl));
 			}
 
 			// what building a train makes; CamTarget: a wheel that runs ahead of a car for the camera to look at: made asleep, as TrainBody wakes the drift

@@ -71,7 +71,7 @@ public class DataMgr : ClassBase {
     for( int i = 0; i < InstantiateObject.Count; ++i ) {
       if ( InstantiateObject[i] != null ) {
         var comp = InstantiateObject[i] as Component;
-        DestroyImmediate( comp != null ? (Object)comp.gameObject : InstantiateObject[i] );
+        DestroyImmediate( comp != null ? comp.gameObject : InstantiateObject[i] );
         InstantiateObject[i] = null;
       }
     }

@@ -91,8 +91,7 @@ namespace UnityEngine
 			foreach (var ch in src.transform.m_Children)
 			{
 				if (ch.m_Destroyed) continue;
-				var cg = CloneTree(ch.m_GameObject, map, pairs);
-				cg.transform.SetParentRaw(dst.transform);
+				CloneTree(ch.m_GameObject, map, pairs).transform.SetParentRaw(dst.transform);
 			}
 			return dst;
 		}

@@ -63,7 +63,7 @@ namespace UnityEngine
 		}
 
 		// the texture a draw goes to: the active render texture or the screen
-		internal static Texture Target() => active != null ? (Texture)active : ScreenBuffer();
+		internal static Texture Target() => active != null ? active : ScreenBuffer();
 
 		// ---------------------------------------------------------------- temporaries
 		static readonly List<RenderTexture> s_Free = new List<RenderTexture>();

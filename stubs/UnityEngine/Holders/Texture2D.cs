@@ -54,7 +54,7 @@ namespace UnityEngine
 		// this texture at (destX, destY); y counts from the bottom, as in Unity.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
-			Texture from = RenderTexture.active != null ? (Texture)RenderTexture.active : RenderTexture.ScreenBuffer();
+			Texture from = RenderTexture.Target();
 			int sx0 = (int)source.x, sy0 = (int)source.y, w = (int)source.width, h = (int)source.height;
 			if (from.m_Pixels == null && m_Pixels == null && destX == 0 && destY == 0 && w >= m_Width && h >= m_Height
 				&& sx0 >= 0 && sy0 >= 0 && sx0 + w <= from.m_Width && sy0 + h <= from.m_Height)
