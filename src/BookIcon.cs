@@ -182,8 +182,8 @@ public class BookIcon : ClassBase
             {
                 // The same texture goes to the main and emission slots, so the cover glows with
                 // its own image.
-                BookMesh[i].materials[0].SetTexture( Define.Shader_MainTex,       (Texture)tex.tex );
-                BookMesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, (Texture)tex.tex);
+                BookMesh[i].materials[0].SetTexture( Define.Shader_MainTex,       tex.tex );
+                BookMesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, tex.tex);
             }
         }
     }
@@ -212,8 +212,8 @@ public class BookIcon : ClassBase
         {
             for (int i = 0; i < BookMesh.Length; i++)
             {
-                BookMesh[i].materials[0].SetTexture(Define.Shader_MainTex, (Texture)tex1.tex);
-                BookMesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, (Texture)tex1.tex);
+                BookMesh[i].materials[0].SetTexture(Define.Shader_MainTex, tex1.tex);
+                BookMesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, tex1.tex);
             }
         }
 
@@ -221,8 +221,8 @@ public class BookIcon : ClassBase
         {
             for (int i = 0; i < Book2Mesh.Length; i++)
             {
-                Book2Mesh[i].materials[0].SetTexture(Define.Shader_MainTex, (Texture)tex2.tex);
-                Book2Mesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, (Texture)tex2.tex);
+                Book2Mesh[i].materials[0].SetTexture(Define.Shader_MainTex, tex2.tex);
+                Book2Mesh[i].materials[0].SetTexture(Define.Shader_EmissionMap, tex2.tex);
             }
         }
     }

@@ -114,42 +114,42 @@ public class NotchInfo : MonoBehaviour
 	public bool ReadTlk(int index,string[] line)
 	{
 		string[] line2	= SingletonMonoBehaviour<cGameMgr>.Instance.ReadTbl(line[index + 1]);
-		None_Tlk		= (float)float.Parse(line2[ 0]);//空行トルク:0
-		Add_Best		= (float)float.Parse(line2[ 1]);//増加度
-		UpHill			= (float)float.Parse(line2[ 2]);//上り勾配:mg
-		DownHill		= (float)float.Parse(line2[ 3]);//下り勾配:
-		Weight			= (float)float.Parse(line2[ 4]);//重量:m
+		None_Tlk		= float.Parse(line2[ 0]);//空行トルク:0
+		Add_Best		= float.Parse(line2[ 1]);//増加度
+		UpHill			= float.Parse(line2[ 2]);//上り勾配:mg
+		DownHill		= float.Parse(line2[ 3]);//下り勾配:
+		Weight			= float.Parse(line2[ 4]);//重量:m
 		// Values divided by 60 convert frame counts to seconds, e.g. 30 frames becomes 0.5.
-		CompPower		= (float)float.Parse(line2[ 5]) / 60f;
-		First_Breake	= (float)float.Parse(line2[ 6]);//セカンドブレーキ減速度
-		Second_Breake	= (float)float.Parse(line2[ 7]);//ファーストブレーキ減速度
-		SpBreake		= (float)float.Parse(line2[ 8]);//オリジナルブレーキ減速度
-		D_Speed			= (float)float.Parse(line2[ 9]);//0キロの人
-		One_Speed		= (float)float.Parse(line2[10]);//規定ブレーキ開始速度
-		OutParam		= (float)float.Parse(line2[11]);//脱線限界速度特性
-		D_Add			= (float)float.Parse(line2[12]);//スリップ
-		D_Add2			= (float)float.Parse(line2[13]);//最高速度
-		D_AddFrame		= (float)float.Parse(line2[14]) / 60f;//スリップ適用間隔
+		CompPower		= float.Parse(line2[ 5]) / 60f;
+		First_Breake	= float.Parse(line2[ 6]);//セカンドブレーキ減速度
+		Second_Breake	= float.Parse(line2[ 7]);//ファーストブレーキ減速度
+		SpBreake		= float.Parse(line2[ 8]);//オリジナルブレーキ減速度
+		D_Speed			= float.Parse(line2[ 9]);//0キロの人
+		One_Speed		= float.Parse(line2[10]);//規定ブレーキ開始速度
+		OutParam		= float.Parse(line2[11]);//脱線限界速度特性
+		D_Add			= float.Parse(line2[12]);//スリップ
+		D_Add2			= float.Parse(line2[13]);//最高速度
+		D_AddFrame		= float.Parse(line2[14]) / 60f;//スリップ適用間隔
 		
-		Carbe	 		= (float)float.Parse(line2[15]);//カーブ
-		Jump	 		= (float)float.Parse(line2[16]);//起伏
-		ChangeFrame		= (float)float.Parse(line2[17]) / 60f;//空行スキップ間隔
+		Carbe	 		= float.Parse(line2[15]);//カーブ
+		Jump	 		= float.Parse(line2[16]);//起伏
+		ChangeFrame		= float.Parse(line2[17]) / 60f;//空行スキップ間隔
 		
-		OutRun_Top			= (float)float.Parse(line2[18]);//最高段脱線係数
-		OutRun_Other		= (float)float.Parse(line2[19]);//下段脱線係数
-		OutRun_Frame		= (float)float.Parse(line2[20]) / 60f;//脱線パーティクル対間
+		OutRun_Top			= float.Parse(line2[18]);//最高段脱線係数
+		OutRun_Other		= float.Parse(line2[19]);//下段脱線係数
+		OutRun_Frame		= float.Parse(line2[20]) / 60f;//脱線パーティクル対間
 		// Speed-type thresholds go through DSpeed so they share units with max_speed.
-		OutRun_Speed		= SingletonMonoBehaviour<cGameMgr>.Instance.DSpeed((float)float.Parse(line2[21]));//脱線高速域下限
-		OutRun_JumpFrame	= (float)float.Parse(line2[22]) / 60f;//脱線跳躍対間
-		OutRun_Jump_Hight	= (float)float.Parse(line2[23]);//脱線跳躍高さ
-		LightningFullNotch_Per	= (float)float.Parse(line2[24]);//在来線は脱線値が LightningFullNotch_Per %あがる
-		LightningFullNotch_Speed	= SingletonMonoBehaviour<cGameMgr>.Instance.DSpeed((float)float.Parse(line2[25]));//在来線は脱線値が LightningFullNotch_Speedを超えたら LightningFullNotch_Per %あがる
-		LightningFullNotch_Frame	= (float)float.Parse(line2[26]) / 60f;//在来線で脱線頻度
+		OutRun_Speed		= SingletonMonoBehaviour<cGameMgr>.Instance.DSpeed(float.Parse(line2[21]));//脱線高速域下限
+		OutRun_JumpFrame	= float.Parse(line2[22]) / 60f;//脱線跳躍対間
+		OutRun_Jump_Hight	= float.Parse(line2[23]);//脱線跳躍高さ
+		LightningFullNotch_Per	= float.Parse(line2[24]);//在来線は脱線値が LightningFullNotch_Per %あがる
+		LightningFullNotch_Speed	= SingletonMonoBehaviour<cGameMgr>.Instance.DSpeed(float.Parse(line2[25]));//在来線は脱線値が LightningFullNotch_Speedを超えたら LightningFullNotch_Per %あがる
+		LightningFullNotch_Frame	= float.Parse(line2[26]) / 60f;//在来線で脱線頻度
 		// Columns 27-29 may be absent; defaults are 0.8 of D_Add, 0.8 of D_Add2, and 0.5, each
 		// logged as an error.
 		if(line2.Length > 27)
 		{
-			D_Add_OneWheele = (float)float.Parse(line2[27]);
+			D_Add_OneWheele = float.Parse(line2[27]);
 		}
 		else
 		{
@@ -158,7 +158,7 @@ public class NotchInfo : MonoBehaviour
 		}
 		if(line2.Length > 28)
 		{
-			D_Add_MaxOneWheele = (float)float.Parse(line2[28]);
+			D_Add_MaxOneWheele = float.Parse(line2[28]);
 		}
 		else
 		{
@@ -167,7 +167,7 @@ public class NotchInfo : MonoBehaviour
 		}
 		if(line2.Length > 29)
 		{
-			D_Add_OneWheeleTime = (float)float.Parse(line2[29]);
+			D_Add_OneWheeleTime = float.Parse(line2[29]);
 		}
 		else
 		{
@@ -179,18 +179,18 @@ public class NotchInfo : MonoBehaviour
 	public bool ReadCarb(int index,string[] line)
 	{
 		string[] line2		= SingletonMonoBehaviour<cGameMgr>.Instance.ReadTbl(line[index + 1]);
-		TrackOutPer			= (float)float.Parse(line2[0]);//脱線確率
-		TrackKntPer			= (float)float.Parse(line2[1]);//脱線確率
-		Breake_Out_Pow		= (float)float.Parse(line2[2]);
-		MaxOutParam			= (float)float.Parse(line2[3]);
+		TrackOutPer			= float.Parse(line2[0]);//脱線確率
+		TrackKntPer			= float.Parse(line2[1]);//脱線確率
+		Breake_Out_Pow		= float.Parse(line2[2]);
+		MaxOutParam			= float.Parse(line2[3]);
 		return true;
 	}
 	public bool ReadOther(int index,string[] line)
 	{
 		string[] line2	= SingletonMonoBehaviour<cGameMgr>.Instance.ReadTbl(line[index + 1]);
-		HurikoCnt		= (int)int.Parse(line2[0]);
-		HurikoAngle		= (float)float.Parse(line2[1]);
-		TrackCnt		= (int)int.Parse(line2[ 2]);
+		HurikoCnt		= int.Parse(line2[0]);
+		HurikoAngle		= float.Parse(line2[1]);
+		TrackCnt		= int.Parse(line2[ 2]);
 		// Column 3 is parsed but its value is discarded; parsing still throws on malformed data.
 		int.Parse(line2[ 3]);
 		// Only a single track name set is kept, regardless of TrackCnt.
@@ -205,10 +205,10 @@ public class NotchInfo : MonoBehaviour
 	public bool ReadRain(int index,string[] line)
 	{
 		string[] line2	= SingletonMonoBehaviour<cGameMgr>.Instance.ReadTbl(line[index + 1]);
-		RainAdd			= (float)float.Parse(line2[0]);
-		RainBreake		= (float)float.Parse(line2[1]);
-		RainHill		= (float)float.Parse(line2[2]);
-		RainDown		= (float)float.Parse(line2[3]);
+		RainAdd			= float.Parse(line2[0]);
+		RainBreake		= float.Parse(line2[1]);
+		RainHill		= float.Parse(line2[2]);
+		RainDown		= float.Parse(line2[3]);
 		return true;
 	}
 	

@@ -62,9 +62,9 @@ public class ScreeenCapture : MonoBehaviour
         {
             if (CapList[i] != null)
             {
-                if (((ScreenCaptureChk)CapList[i]).ChkCam.enabled)
+                if (CapList[i].ChkCam.enabled)
                 {
-                    if (((ScreenCaptureChk)CapList[i]).ChkCam.depth > cap.ChkCam.depth)
+                    if (CapList[i].ChkCam.depth > cap.ChkCam.depth)
                     {
                         return;
                     }

@@ -1092,7 +1092,7 @@ public class TrainBody : MonoBehaviour {
 			if (pTrack(0).FrontWheel.NowRail.Parent.mRailFlg.ChkFlg (RailLine.eFlg.eFlg24)) {
 				if (!ChkBtlFlg (eTrailBtlFlg.eTBF_L_MOVE, eTrailBtlFlg.eTBF_BR_MOVE)) {
 					if (mOrgInfo.pNotch_Info.HurikoCnt != 0) {
-						mParentOrg.SetHuriko (-(int)(mOrgInfo.pNotch_Info.HurikoCnt));
+						mParentOrg.SetHuriko (-mOrgInfo.pNotch_Info.HurikoCnt);
 					} else if (pTrack(0).FrontWheel.NowRail.Parent.RailCnt == 1) {
 						if (!mParentOrg.ChkLeft_Rail (m_OrgNo, 0)) {
 							if (mParentOrg.ChkRight_Rail (m_OrgNo, 1)) {
@@ -1133,7 +1133,7 @@ public class TrainBody : MonoBehaviour {
 			if (pTrack(0).FrontWheel.NowRail.Parent.mRailFlg.ChkFlg (RailLine.eFlg.eFlg8)) {
 				if (!ChkBtlFlg (eTrailBtlFlg.eTBF_R_MOVE, eTrailBtlFlg.eTBF_1WHEEL_DRIFT_L)) {
 					if (mOrgInfo.pNotch_Info.HurikoCnt != 0) {
-						SetHuriko (-(int)(mOrgInfo.pNotch_Info.HurikoCnt));
+						SetHuriko (-mOrgInfo.pNotch_Info.HurikoCnt);
 					} else {
 						mParentOrg.ChkLeft_Rail (m_OrgNo, -1);
 					}
@@ -1143,7 +1143,7 @@ public class TrainBody : MonoBehaviour {
 			if (pTrack(0).FrontWheel.NowRail.Parent.mRailFlg.ChkFlg (RailLine.eFlg.eFlg25)) {
 				if (!ChkBtlFlg (eTrailBtlFlg.eTBF_R_MOVE, eTrailBtlFlg.eTBF_BL_MOVE)) {
 					if (mOrgInfo.pNotch_Info.HurikoCnt != 0) {
-						mParentOrg.SetHuriko ((int)(mOrgInfo.pNotch_Info.HurikoCnt));
+						mParentOrg.SetHuriko (mOrgInfo.pNotch_Info.HurikoCnt);
 					} else if (pTrack(0).FrontWheel.NowRail.Parent.RailCnt == 1) {
 						if (!mParentOrg.ChkRight_Rail (m_OrgNo, 0)) {
 							if (mParentOrg.ChkLeft_Rail (m_OrgNo, 1)) {
@@ -1181,7 +1181,7 @@ public class TrainBody : MonoBehaviour {
 			if (pTrack(0).FrontWheel.NowRail.Parent.mRailFlg.ChkFlg (RailLine.eFlg.eFlg9)) {
 				if (!ChkBtlFlg (eTrailBtlFlg.eTBF_R_MOVE, eTrailBtlFlg.eTBF_1WHEEL_DRIFT_R)) {
 					if (mOrgInfo.pNotch_Info.HurikoCnt != 0) {
-						SetHuriko ((int)(mOrgInfo.pNotch_Info.HurikoCnt));
+						SetHuriko (mOrgInfo.pNotch_Info.HurikoCnt);
 					} else {
 						mParentOrg.ChkRight_Rail (m_OrgNo, -1);
 					}

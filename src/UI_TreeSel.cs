@@ -51,7 +51,7 @@ public class UI_TreeSel : MonoBehaviour
 
     void UpdateLabelTree()
     {
-        v.x = (float)Per.Get();
+        v.x = Per.Get();
         LabelTree.transform.localPosition = v;
     }
 
