@@ -8,8 +8,8 @@ public class BtlTrain : MonoBehaviour {
 	/// <summary>
 	/// Bits in m_Flg; each must be a distinct power of two.
 	/// </summary>
-	const ulong GasTarbinFlg = 33554432ul;
-	const ulong CpuEngineFlg = 16777216ul;
+	const ulong GasTarbinFlg = Define.TRAIN_PARAM_TARBIN;
+	const ulong CpuEngineFlg = Define.TRAIN_PARAM_ENGINE;
 
 	/// <summary>
 	/// More bits in m_Flg. BTF_CLASH is TRAIN_PARAM_CLASH (Bit32_Btl.Btl_FLG_CLASH); the others are set or

@@ -72,9 +72,9 @@ public class CPURoot : MonoBehaviour
 		if(mCPUTrain.mBtlTrain.m_CPUProc.m_CPUBreakeTime > 0f)
 		{
 			mCPUTrain.mBtlTrain.m_CPUProc.m_CPUBreakeTime -= t;
-			// Flag 0x2 stays set only while the brake timer is still positive, so it clears on the
+			// TRAIN_PARAM_BREAKE stays set only while the brake timer is still positive, so it clears on the
 			// frame the timer crosses zero.
-			mCPUTrain.mBtlTrain.SetFlg(0x00000002, mCPUTrain.mBtlTrain.m_CPUProc.m_CPUBreakeTime > 0f);
+			mCPUTrain.mBtlTrain.SetFlg(Define.TRAIN_PARAM_BREAKE, mCPUTrain.mBtlTrain.m_CPUProc.m_CPUBreakeTime > 0f);
 		}
 		
 		SpdMax.UpDate(t);

@@ -338,11 +338,11 @@ public class Rail : JointMdl
         if (LeftObject != null)
         {
             // Bits 16 and 17 of mRailFlg switch the left and right stop objects on and off.
-            LeftObject.SetActive(mRailFlg.ChkFlg(16));
+            LeftObject.SetActive(mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_L_RG));
         }
         if (RightObject != null)
         {
-            RightObject.SetActive(mRailFlg.ChkFlg(17));
+            RightObject.SetActive(mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_R_RG));
         }
     }
     public void CallAutoSet()

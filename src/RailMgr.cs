@@ -67,7 +67,7 @@ public class RailMgr : ClassBase
 				Debug.Log ("MathLengthAll:" + rail_index + "/" + RailList.Count);
 			if (RailList [rail_index] == null)
 				continue;
-			if (RailList [rail_index].mRailFlg.ChkFlg(31))
+			if (RailList [rail_index].mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_DISABLE))
 				continue;
 			//距離を測る
 			if (!RailList [rail_index].MathLength ())
@@ -89,7 +89,7 @@ public class RailMgr : ClassBase
 				Debug.Log ("MathLengthAll:" + rail_index + "/" + RailList.Count);
 			if (RailList [rail_index] == null)
 				continue;
-			if (RailList [rail_index].mRailFlg.ChkFlg(31))
+			if (RailList [rail_index].mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_DISABLE))
 				continue;
 			//距離を測る
 			if (!RailList [rail_index].MathLength ())
@@ -111,7 +111,7 @@ public class RailMgr : ClassBase
 		for (int i = 0; i < RailList.Count; i++) {
 			if (RailList[i] == null)
 				continue;
-			if (RailList [i].mRailFlg.ChkFlg(31))
+			if (RailList [i].mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_DISABLE))
 				continue;
 			UpdateRail (i);
 			if(Time.realtimeSinceStartup - backTime >= (1.0f / 10.0f))
@@ -251,7 +251,7 @@ public class RailMgr : ClassBase
 			Debug.LogError ("Rail " + index + " Null!!");
 			return;
 		}
-		if (RailList [index].mRailFlg.ChkFlg(31)) {
+		if (RailList [index].mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_DISABLE)) {
 			RailList [index].gameObject.SetActive (false);
 			return;
 		}
@@ -272,7 +272,7 @@ public class RailMgr : ClassBase
 	//軌道の位置を初期化
 	public void InitPos(int index, rail_list rl = null)
 	{
-		if (RailList [index].mRailFlg.ChkFlg(31)) {
+		if (RailList [index].mRailFlg.ChkFlg((int)Define.eRailFlg.RAIL_FLG_DISABLE)) {
 			RailList [index].gameObject.SetActive (false);
 			return;
 		}

@@ -137,7 +137,7 @@ public class TrainSound : ClassBase
 
 	/// <summary>
 	/// Per-frame update; the train's speed serves as running volume, clamped to 0..1 and muted
-	/// while flag 16384 or the sky or clash states are set.
+	/// while FLG_SLEEP or the sky or clash states are set.
 	/// </summary>
 	public void UpdateSound(float update_speed, TrainOrg train)
 	{
@@ -146,7 +146,7 @@ public class TrainSound : ClassBase
 			return;
 		}
 		Vol = train.GetSpeed();
-		if (train.mBtlTrain.ChkFlg(16384uL))
+		if (train.mBtlTrain.ChkFlg(TrainOrg.FLG_SLEEP))
 		{
 			Vol = 0f;
 		}
@@ -154,9 +154,9 @@ public class TrainSound : ClassBase
 		{
 			Vol = 0f;
 		}
-		if (train.mBtlTrain.ChkFlg(1024uL))
+		if (train.mBtlTrain.ChkFlg(Common.Bit32_Btl.Btl_FLG_BRIDGE))
 		{
-			// Flag 1024 fades the bridge volume toward 1, and the bridge sound is played only on
+			// Btl_FLG_BRIDGE fades the bridge volume toward 1, and the bridge sound is played only on
 			// the frame the flag turns on.
 			BridghVol.MathChangeEnd(cInter.eInter.eSub, 1f, 0f, isForceChange: false);
 			if (!old_bridgh)
@@ -195,8 +195,8 @@ public class TrainSound : ClassBase
 		mBridghAudio.volume = sound_vol * BridghVol.Get();
 		MoterPlayer.OverRideVol(mgr_vol * mgr_vol, is_master_bgm: false);
 		mRainAudio.OverRideVol(SingletonMonoBehaviour<cGameMgr>.Instance.GetRainVol() * RainVol.Get() * mgr_vol * mgr_vol, is_master_bgm: false);
-		// Motor and running sounds are not restarted while flag 16384 is set.
-		if (!train.mBtlTrain.ChkFlg(16384uL))
+		// Motor and running sounds are not restarted while FLG_SLEEP is set.
+		if (!train.mBtlTrain.ChkFlg(TrainOrg.FLG_SLEEP))
 		{
 			UpdateMoter(train);
 			UpdateRunSound(train);
@@ -263,7 +263,7 @@ public class TrainSound : ClassBase
 		{
 			PlayClipNo = mClipList.Length - 1;
 		}
-		if (train.mBtlTrain.ChkFlg(1024uL))
+		if (train.mBtlTrain.ChkFlg(Common.Bit32_Btl.Btl_FLG_BRIDGE))
 		{
 			PlayBridgh();
 		}
