@@ -23,7 +23,7 @@ public class MusiumWnd : UIInputTree
 
 	public void ChangeLanguage()
 	{
-		CloseBtn.BtnLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 13);
+		CloseBtn.BtnLabel.text = cGameMgr.Instance.SearchSysMsgString((int)Define.eSysMsgType.MenuMsg, 13);
 	}
 
 	public void Show()

@@ -26,15 +26,15 @@ public class MenuTest
 		var player = ToMenu();
 		var menu = Mgr.mMenuSceneMgr;
 		var ring = menu.mMenuMode;
-		Assert.Equal(0, ring.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.StoryMode, ring.ModeSelCur);
 		Press(player, KeyCode.RightArrow);
 		player.Run(player.Frame + 10);
-		Assert.Equal(4, ring.ModeSelCur);   // wraps round from the first slot
+		Assert.Equal((int)MenuModeSelect._MenuMode.ExitMode, ring.ModeSelCur);   // wraps round from the first slot
 		int f = player.Frame;
 		player.At(f, () => EngineLoop.SetAxis("L_XAxis_1", -1f));
 		player.At(f + 5, () => EngineLoop.SetAxis("L_XAxis_1", 0f));
 		player.Run(f + 40);
-		Assert.Equal(0, ring.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.StoryMode, ring.ModeSelCur);
 
 		// Escape opens the end dialog and quits nothing by itself
 		Press(player, KeyCode.Escape);
@@ -58,7 +58,7 @@ public class MenuTest
 		// the ring's keys go to the dialog while it is open
 		Press(player, KeyCode.RightArrow);
 		player.Run(player.Frame + 30);
-		Assert.Equal(0, menu.mMenuMode.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.StoryMode, menu.mMenuMode.ModeSelCur);
 
 		player.Click(player.Frame + ":MenuSceneMgr.IsEndWnd.NoBtn");
 		player.Run(player.Frame + 60);
@@ -66,7 +66,7 @@ public class MenuTest
 		Assert.Null(menu.mMenuMode.ChildTree);
 		Press(player, KeyCode.RightArrow);
 		player.Run(player.Frame + 30);
-		Assert.Equal(4, menu.mMenuMode.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.ExitMode, menu.mMenuMode.ModeSelCur);
 		Assert.False(EngineLoop.QuitRequested);
 	}
 
@@ -94,11 +94,11 @@ public class MenuTest
 		player.At(f, () => EngineLoop.SetAxis("DPad_XAxis_1", 1f));
 		player.At(f + 60, () => EngineLoop.SetAxis("DPad_XAxis_1", 0f));
 		player.Run(f + 70);
-		Assert.Equal(4, ring.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.ExitMode, ring.ModeSelCur);
 		player.At(f + 120, () => EngineLoop.SetAxis("DPad_XAxis_1", 1f));
 		player.At(f + 125, () => EngineLoop.SetAxis("DPad_XAxis_1", 0f));
 		player.Run(f + 140);
-		Assert.Equal(3, ring.ModeSelCur);
+		Assert.Equal((int)MenuModeSelect._MenuMode.OptionMode, ring.ModeSelCur);
 	}
 
 	[Fact]

@@ -44,7 +44,7 @@ public class OptionTest
 	// a notice the game gave (SetMsg -> InfoMsgMgr: shown in a free slot, else queued)
 	public static bool Shown(int msg)
 	{
-		string text = Mgr.SearchSysMsgString(2, msg);
+		string text = Mgr.SearchSysMsgString((int)Define.eSysMsgType.MenuMsg, msg);
 		return Mgr.mInfoMsgMgr.InfoList.Any(i => i.Label.text == text) || Mgr.mInfoMsgMgr.Que.Any(q => q.str == text);
 	}
 

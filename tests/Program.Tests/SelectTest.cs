@@ -49,7 +49,7 @@ public class SelectTest
 			Push(player, KeyCode.Return);
 			Assert.Equal((int)MenuModeSelect._MenuMode.StoryMode, menu.SelectedMode);
 			Assert.True(menu.mBookSelect.IsActiveMode());
-			Assert.Equal(Mgr.SearchSysMsgString(5, 0), Mgr.mMsgWnd.MsgAll);
+			Assert.Equal(Mgr.SearchSysMsgString((int)Define.eSysMsgType.BookName, 0), Mgr.mMsgWnd.MsgAll);
 
 			// never cleared: no train select, the story's own trains race at once
 			Push(player, KeyCode.Return);
@@ -82,7 +82,7 @@ public class SelectTest
 
 		Push(player, KeyCode.Return, 60);
 		Assert.True(Mgr.mMsgWnd.gameObject.activeSelf);
-		Assert.Equal(Mgr.SearchSysMsgString(5, 1), Mgr.mMsgWnd.MsgAll);
+		Assert.Equal(Mgr.SearchSysMsgString((int)Define.eSysMsgType.BookName, 1), Mgr.mMsgWnd.MsgAll);
 		Assert.Contains("E233", Mgr.mMsgWnd.MsgAll);
 		Assert.True(books.IsActiveMode());
 		Assert.False(Mgr.mMenuSceneMgr.mTrainSelect.IsActiveMode());
@@ -161,7 +161,7 @@ public class SelectTest
 		Push(player, KeyCode.LeftArrow, 40);
 		Push(player, KeyCode.Return);
 		Assert.Equal((int)MenuModeSelect._MenuMode.LineMode, menu.SelectedMode);
-		Assert.Equal(Mgr.SearchSysMsgString(5, 30), Mgr.mMsgWnd.MsgAll);
+		Assert.Equal(Mgr.SearchSysMsgString((int)Define.eSysMsgType.BookName, 30), Mgr.mMsgWnd.MsgAll);
 
 		Push(player, KeyCode.Return);
 		Assert.True(menu.mTrainSelect.IsActiveMode());
