@@ -1,6 +1,6 @@
 // The menu's prefabs (Prefab/MenuScene and the icons, books, LED boxes and windows its parts load) as blank
 // placeholders carrying what MenuSceneMgr, MenuModeSelect and the selectors look up. The option window, the book
-// ring and the train select are built in methods of their own, each to be handed to the job that owns it.
+// ring and the train select are built in methods of their own (Prefabs.Options.cs, Prefabs.Select.cs).
 using UnityEngine;
 
 namespace Host

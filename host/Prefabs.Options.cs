@@ -13,7 +13,7 @@ namespace Host
 			Add<MusicInfoEntity>("prefab/MusicInfoEntity", "* PlayBtn.* SelectBtn.* URLBtn.* BlockBtn.*");
 		}
 
-		// ---- the option window (J3-J6), a part of Prefab/MenuScene ----
+		// ---- the option window, a part of Prefab/MenuScene ----
 		static OptionWnd OptionWndTree(MenuSceneMgr menu)
 		{
 			var wnd = Blank.Make<OptionWnd>("OptionWnd", menu.transform);

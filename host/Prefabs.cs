@@ -38,7 +38,7 @@ namespace Host
 			RegisterTools();
 		}
 
-		// each job's prefabs, in a file of their own (Prefabs.<Job>.cs)
+		// each part's prefabs, in a file of their own (Prefabs.<Part>.cs)
 		static partial void RegisterTrains();
 		static partial void RegisterOpening();
 		static partial void RegisterMenu();
