@@ -503,7 +503,7 @@ public class Opening : ClassBase {
 	/// </summary>
 	/// <returns>The org.</returns>
 	Define.eOrg GetOrg( string str ) {
-		// Only the first 34 enum values are compared, by exact name. Any other text maps to
+		// Only values below SelectMax are compared, by exact name. Any other text maps to
 		// SelectMax.
 		return Define.SearchOrg( str );
 	}
