@@ -64,8 +64,8 @@ public class JointMdl : MonoBehaviour
 	bool m_IsPlaced = false;
 	Vector3 m_PlacedPos;
 	Quaternion m_PlacedRot;
-	Vector3 m_LeftPos;
-	Quaternion m_LeftRot;
+	Vector3 m_AppliedPos;
+	Quaternion m_AppliedRot;
 
 	/// <summary>
 	/// Fills JointList and LastTrans from BaseJoint and records the modelled pose of each joint.
@@ -197,7 +197,7 @@ public class JointMdl : MonoBehaviour
 	{
 		Vector3 pos = transform.position;
 		Quaternion rot = transform.rotation;
-		if (!m_IsPlaced || pos != m_LeftPos || rot != m_LeftRot)
+		if (!m_IsPlaced || pos != m_AppliedPos || rot != m_AppliedRot)
 		{
 			m_PlacedPos = pos;
 			m_PlacedRot = rot;
@@ -205,8 +205,8 @@ public class JointMdl : MonoBehaviour
 		}
 		transform.rotation = m_PlacedRot * Quaternion.Euler(m_OffsetRot);
 		transform.position = m_PlacedPos + m_PlacedRot * m_OffsetPos;
-		m_LeftPos = transform.position;
-		m_LeftRot = transform.rotation;
+		m_AppliedPos = transform.position;
+		m_AppliedRot = transform.rotation;
 	}
 
 	void Rest(Transform t)
