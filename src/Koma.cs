@@ -81,8 +81,7 @@ public class Koma : MonoBehaviour{
 
             // A previous copy is destroyed and detached before the new one is assigned.
             if( IsTexCopy ) {
-                Destroy( Tex.mainTexture );
-                Tex.mainTexture = null;
+                ReleaseImg();
             }
             Tex.mainTexture = tex;
             // The copy is drawn with the no-alpha shader from then on.
@@ -102,8 +101,7 @@ public class Koma : MonoBehaviour{
 
 
     public void Release() {
-        if( IsTexCopy ) { Destroy( Tex.mainTexture ); }
-        Tex.mainTexture = null;
+        ReleaseImg();
         GameObject.Destroy( Tex );
         Tex = null;
     }

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -148,7 +147,7 @@ public int m_ChkCnt = 0;
         }
 
         //2
-        prev_rail = p.Prev.FirstOrDefault();
+        prev_rail = p.GetPrevRailLine();
         for (int i = 0; i < 2; i++)
         {
             if (prev_rail == null)
@@ -161,7 +160,7 @@ public int m_ChkCnt = 0;
             }
             if (i < 1)
             {
-                prev_rail = prev_rail.Prev.FirstOrDefault();
+                prev_rail = prev_rail.GetPrevRailLine();
             }
         }
         return false;

@@ -686,7 +686,7 @@ public class TrainWheel : MonoBehaviour
         {
             add -= r.Length;
 
-            if (r.Next.Count > 0 && r.Next[0] != null)
+            if (r.GetNextRailLine() != null)
             {
                 return GetNext(r.Next[0], add);
             }
