@@ -600,14 +600,13 @@ public class TQ5050Body : TrainBodyData
     //-------------------   
     public override void UpdateProc(float t)
     {
-        // Without the side LED object the whole update is skipped, including base.UpdateProc, not
-        // only the LED step.
+        base.UpdateProc(t);
+
+        // Without the side LED object only the LED step is skipped.
         if(SIDE_LED_J == null)
         {
             return;
         }
-
-        base.UpdateProc(t);
 
         //-----------------
         // LED 表示
