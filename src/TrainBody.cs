@@ -3644,10 +3644,11 @@ public class TrainBody : MonoBehaviour {
 		SetBtlFlg(eTrailBtlFlg.eTBF_F_DRIFT_TO_B_DRIFT, eTrailBtlFlg.eTBF_F_DRIFT_TO_B_DRIFT_END_RESEARV, false);
 		SetBtlFlg(eTrailBtlFlg.eTBF_F_DRIFT_TO_B_DRIFT, true);
 
-		// When the org runs backward, the queued parameters go to track 0 and not to track 1.
+		// The queued drift is track 1's, so its parameters go to track 1, the slot ChangeLineEnd
+		// reads, whichever way the org runs.
 		if (mParentOrg.IsBack())
 		{
-			pDriftParam(0).Set(chk_frame, jump_flg, frame, jump_h, is_back_track, dir);
+			pDriftParam(1).Set(chk_frame, jump_flg, frame, jump_h, is_back_track, dir);
 		}
 		else
 		{
