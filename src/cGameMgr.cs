@@ -1085,12 +1085,22 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             FileStream fs = File.OpenRead(GetAppPath() + "/MusicList.dat");
             BinaryReader br = new BinaryReader(fs);
 
-            // The version is read but does not change how the file is parsed.
-            UInt32 ver = br.ReadUInt32();
+            try
+            {
+                // The version is read but does not change how the file is parsed.
+                UInt32 ver = br.ReadUInt32();
 
-            SaveMusicList.Clear();
+                SaveMusicList.Clear();
 
-            SaveMusicList.AddRange(Load(br));
+                SaveMusicList.AddRange(Load(br));
+            }
+            catch (Exception e)
+            {
+                // A short or corrupt file leaves the list empty, so the count check below
+                // resets and rewrites it.
+                Debug.LogError(e.ToString());
+                SaveMusicList.Clear();
+            }
 
             br.Close();
             fs.Close();
@@ -1357,8 +1367,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
     }
 
     /// <summary>
-    /// A negative stored count makes the array allocation throw. Every caller catches that, except
-    /// LoadMusic.
+    /// A negative stored count makes the array allocation throw. Every caller catches that.
     /// </summary>
     uint[] Load(BinaryReader br)
     {
@@ -4162,7 +4171,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
         {
             for (int i = 0; i < list.Count; ++i)
             {
-                // Null entries are skipped here, but the hide loop below has no such check.
+                // Null entries are skipped here and in the hide loop below.
                 if (list[i] == null)
                 {
                     Debug.LogError("FlashObj Null!! " + i);
@@ -4177,7 +4186,10 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
         {
             for (int i = 0; i < list.Count; ++i)
             {
-                list[i].gameObject.SetActive(false);
+                if (list[i] != null)
+                {
+                    list[i].gameObject.SetActive(false);
+                }
             }
         }
     }

@@ -87,16 +87,19 @@ public class MusicTest
 		Assert.DoesNotMatch("(?m)^Exception:", log);
 	}
 
-	// LoadMusic: a list of another length than the 14 story tracks is reset to the stage defaults and rewritten
-	[Fact]
-	public void AMusicListDatOfAnotherLengthIsResetAndRewritten()
+	// LoadMusic: a list of another length than the 14 story tracks, or a file cut short of the count it gives, is
+	// reset to the stage defaults and rewritten, and the boot goes on
+	[Theory]
+	[InlineData(3, 3)]
+	[InlineData(14, 3)]
+	public void AMusicListDatOfAnotherLengthIsResetAndRewritten(int count, int written)
 	{
 		var player = Game.Boot(folder =>
 		{
 			var w = new BinaryWriter(File.Create(Path.Combine(folder, "MusicList.dat")));
 			w.Write(1u);
-			w.Write(3);
-			foreach (uint v in new uint[] { 1, 2, 3 }) w.Write(v);
+			w.Write(count);
+			foreach (uint v in Enumerable.Range(1, written)) w.Write(v);
 			w.Close();
 		});
 		Assert.True(player.RunUntil(() => Mgr.IsInit, 600));
