@@ -1085,12 +1085,12 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             FileStream fs = File.OpenRead(GetAppPath() + "/MusicList.dat");
             BinaryReader br = new BinaryReader(fs);
 
+            SaveMusicList.Clear();
+
             try
             {
                 // The version is read but does not change how the file is parsed.
                 UInt32 ver = br.ReadUInt32();
-
-                SaveMusicList.Clear();
 
                 SaveMusicList.AddRange(Load(br));
             }
@@ -1099,7 +1099,6 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr>
                 // A short or corrupt file leaves the list empty, so the count check below
                 // resets and rewrites it.
                 Debug.LogError(e.ToString());
-                SaveMusicList.Clear();
             }
 
             br.Close();
